@@ -1,0 +1,23 @@
+namespace MeshLib.Entity {
+    public class CoordinateEntity {
+        public double Lon { get; set; }
+        public double Lat { get; set; }
+
+        public CoordinateEntity() { }
+
+        public CoordinateEntity(double lon, double lat) {
+            this.Lon = lon;
+            this.Lat = lat;
+        }
+
+        /// <summary>
+        /// Exact floating-point comparison, so ring tracing needs line endpoints computed
+        /// identically on both sides; a null argument throws.
+        /// </summary>
+        public bool Equals(CoordinateEntity entity) {
+            if (this.Lon != entity.Lon) return false;
+            if (this.Lat != entity.Lat) return false;
+            return true;
+        }
+    }
+}

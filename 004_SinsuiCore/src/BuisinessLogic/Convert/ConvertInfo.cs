@@ -1,0 +1,10 @@
+namespace SinsuiCore.BuisinessLogic.Convert
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class ConvertInfo
+    {
+
+    }
+}
