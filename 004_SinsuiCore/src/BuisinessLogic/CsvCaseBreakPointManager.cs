@@ -44,7 +44,7 @@ namespace SinsuiCore.BuisinessLogic
             // Only folders whose name matches Common.Constant.KozuiCaseFormat are treated as
             // breach-point case folders; the base class never accepts any folder, so this override
             // is what makes the type selectable.
-            return Regex.IsMatch(Path.GetFileName(FolderPath), Common.Constant.KozuiCaseFormat);
+            return Regex.IsMatch(Path.GetFileName(FolderPath), SinsuiCore.Common.Constant.KozuiCaseFormat);
         }
 
         /// <summary>

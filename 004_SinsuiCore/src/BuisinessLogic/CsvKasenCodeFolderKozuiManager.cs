@@ -10,6 +10,7 @@ namespace SinsuiCore.BuisinessLogic
     using Conf = System.Configuration;
     using Config;
     using Converter;
+    using Files;
     using Result;
     #endregion
 

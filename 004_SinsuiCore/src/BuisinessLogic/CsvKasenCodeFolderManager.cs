@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using SinsuiCore.Common;
-using SinsuiCore.Common.GlobalValue;
+using static SinsuiCore.Common.GlobalValue;
 using SinsuiCore.BuisinessLogic.Files;
 using SinsuiCore.BuisinessLogic.Result;
 using System.Text.RegularExpressions;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.IO;
 using LegendLib;
 using SinsuiCore.Common;
-using SinsuiCore.Common.GlobalValue;
+using static SinsuiCore.Common.GlobalValue;
 using SinsuiCore.BuisinessLogic.Entities;
 using SinsuiCore.BuisinessLogic.Files;
 using SinsuiCore.BuisinessLogic.Result;
@@ -216,7 +216,7 @@ namespace SinsuiCore.BuisinessLogic
                 try
                 {
                     mesh2shape.RaiseProgress += new Converter.Converter.RaiseProgressCallback(ProgressHandler);
-                    String legendPath = SinsuiConfig.Instance.LegendCsvPaths[LegendType.Timeline];
+                    String legendPath = SinsuiConfig.Instance.LegendCsvPaths[LegendType.FloodTime];
                     // A return value of -1 means failure. WriteError is reported against the
                     // folder, and the colour and mesh read errors against their own files.
                     if (mesh2shape.ConvertTimeShape(FolderPath, legendPath, OutputMode) == -1)

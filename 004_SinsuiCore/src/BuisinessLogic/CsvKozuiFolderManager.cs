@@ -1,7 +1,7 @@
 using SinsuiCore.BuisinessLogic.Files;
 using SinsuiCore.BuisinessLogic.Result;
 using SinsuiCore.Common;
-using SinsuiCore.Common.GlobalValue;
+using static SinsuiCore.Common.GlobalValue;
 using SinsuiCore.Config;
 using System;
 using System.Collections.Generic;

@@ -2,8 +2,7 @@ using MeshLib;
 using SinsuiCore.BuisinessLogic.Files;
 using SinsuiCore.BuisinessLogic.Result;
 using SinsuiCore.Common;
-using SinsuiCore.Common.Drawing;
-using SinsuiCore.Common.GlobalValue;
+using static SinsuiCore.Common.GlobalValue;
 
 namespace SinsuiCore.BuisinessLogic
 {

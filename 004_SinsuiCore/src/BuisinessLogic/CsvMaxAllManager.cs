@@ -90,7 +90,7 @@ namespace SinsuiCore.BuisinessLogic
             var scale = GetScaleType();
             // Without a scale there is no CSV folder layout to check, so the check stops before
             // any path lookup.
-            if (ScaleType.NOT == scale)
+            if (ScaleType.None == scale)
             {
                 return new FolderStructureResult()
                 {
@@ -403,7 +403,7 @@ namespace SinsuiCore.BuisinessLogic
                                 // データメッシュ情報リスト
                                 Meshs = new CsvMaxAllTimeFile(timePath).LoadDrainContinueTime05TileMeshEntities(),
                                 // 凡例テーブル
-                                Legman = new LegendManager(SinsuiConfig.Instance.Legends[LegendType.MaxAllTime]),
+                                Legman = new LegendManager(SinsuiConfig.Instance.Legends[LegendType.FloodTime]),
                             };
 
                             if (info.Meshs.Count > 0)
@@ -413,7 +413,7 @@ namespace SinsuiCore.BuisinessLogic
                                 TileUtility.GetMinMaxMeshCodeInfo(info.Meshs, out min, out max);
                                 var files =  converter.ConvertMeshSimpleTile(min, max, info);
                                 // 作成完了
-                                lastConvertInfo.AddConvertedOK(timePath, (int)CheckType.Format, LastConvertedType.SimpleTile, (int)OutputUnit.Mesh, files, SinsuiConfig.Instance.LegendCsvPaths[LegendType.MaxAllTime]);
+                                lastConvertInfo.AddConvertedOK(timePath, (int)CheckType.Format, LastConvertedType.SimpleTile, (int)OutputUnit.Mesh, files, SinsuiConfig.Instance.LegendCsvPaths[LegendType.FloodTime]);
                                 isChanged = true;
                                 results.Add(CreateConvertResultOK(string.Format("簡易タイルを作成しました。[{0}]", info.OutputFolderPath)));
 
@@ -663,7 +663,7 @@ namespace SinsuiCore.BuisinessLogic
 
                                 // メッシュコードの次元
                                 var dimension = GetDimension(OutputMode, representMeshCode);
-                                var contours = converter.Make(mesh.Value, meshs, dimension, SinsuiConfig.Instance.Legends[LegendType.MaxAllTime]);
+                                var contours = converter.Make(mesh.Value, meshs, dimension, SinsuiConfig.Instance.Legends[LegendType.FloodTime]);
                                 CsvContourFile.Save(outPath, contours, precision);
                                 contours.Clear();
 
@@ -683,12 +683,12 @@ namespace SinsuiCore.BuisinessLogic
 
                             if (csvs.Count > 0)
                             {
-                                lastConvertInfo.AddConvertedOK(timePath, (int)CheckType.Format, LastConvertedType.Contour, (int)OutputUnit.Mesh, csvs, SinsuiConfig.Instance.LegendCsvPaths[LegendType.MaxAllTime]);
+                                lastConvertInfo.AddConvertedOK(timePath, (int)CheckType.Format, LastConvertedType.Contour, (int)OutputUnit.Mesh, csvs, SinsuiConfig.Instance.LegendCsvPaths[LegendType.FloodTime]);
                                 isChanged = true;
                             }
                             if (splitCsvs.Count > 0)
                             {
-                                lastConvertInfo.AddConvertedOK(timePath, (int)CheckType.Format, LastConvertedType.ContourSplit, (int)OutputUnit.Mesh, splitCsvs, SinsuiConfig.Instance.LegendCsvPaths[LegendType.MaxAllTime]);
+                                lastConvertInfo.AddConvertedOK(timePath, (int)CheckType.Format, LastConvertedType.ContourSplit, (int)OutputUnit.Mesh, splitCsvs, SinsuiConfig.Instance.LegendCsvPaths[LegendType.FloodTime]);
                                 isChanged = true;
                             }
                             TestLog.Memory(timePath);
@@ -773,7 +773,7 @@ namespace SinsuiCore.BuisinessLogic
 
                 var csvFolder = GetCsvFolderPath(FolderPath);
                 var maxAllFile = IO.Path.Combine(csvFolder, CsvMaxAllFile.FileName);
-                var contourLegendFilePath = SinsuiConfig.Instance.LegendCsvPaths[LegendType.FloodDepth];
+                var contourLegendFilePath = SinsuiConfig.Instance.LegendCsvPaths[LegendType.FlowSpeed];
                 var floodDepthLegendFilePath = SinsuiConfig.Instance.FloodDepthLegendCsvPath;
 
                 // メッシュ
@@ -856,7 +856,7 @@ namespace SinsuiCore.BuisinessLogic
                 if (scale == ScaleType.L2)
                 {
                     var timePath = IO.Path.Combine(csvFolder, CsvMaxAllTimeFile.FileName);
-                    var l2LegendFilePath = SinsuiConfig.Instance.LegendCsvPaths[LegendType.MaxAllTime];
+                    var l2LegendFilePath = SinsuiConfig.Instance.LegendCsvPaths[LegendType.FloodTime];
                     var timeConverter = new Mesh2Shape(CancelSource);
                     try
                     {
@@ -1029,9 +1029,9 @@ namespace SinsuiCore.BuisinessLogic
                                 // シェイプファイル
                                 DestFile = IO.Path.Combine(FolderPath, ShapeFolderName, ShapeTimeContourFileName),
                                 // 凡例ファイル
-                                ContourLegendFilePath = SinsuiConfig.Instance.LegendCsvPaths[LegendType.MaxAllTime],
+                                ContourLegendFilePath = SinsuiConfig.Instance.LegendCsvPaths[LegendType.FloodTime],
                                 // 凡例タイプ
-                                type = LegendType.MaxAllTime,
+                                type = LegendType.FloodTime,
                             };
                             // キャンセルされていないか確認
                             ConfirmCancel();
@@ -1275,7 +1275,7 @@ namespace SinsuiCore.BuisinessLogic
                                     // データメッシュ情報リスト
                                     Meshs = new CsvMaxAllTimeFile(maxAllTimeFile).LoadDrainContinueTime05TileMeshEntities(),
                                     // 凡例テーブル
-                                    Legman = new LegendManager(SinsuiConfig.Instance.Legends[LegendType.MaxAllTime]),
+                                    Legman = new LegendManager(SinsuiConfig.Instance.Legends[LegendType.FloodTime]),
                                 };
 
                                 if (info.Meshs.Count > 0)
@@ -1303,7 +1303,7 @@ namespace SinsuiCore.BuisinessLogic
                                         d *= 2;
                                         var files =  converter.ConvertMeshTile(min, table.Zoom[i], info);
                                         // 作成完了
-                                        lastConvertInfo.AddTileConvertedOK(maxAllTimeFile, (int)CheckType.Format, LastConvertedType.Tile, (int)OutputUnit.Mesh, files, SinsuiConfig.Instance.LegendCsvPaths[LegendType.MaxAllTime]);
+                                        lastConvertInfo.AddTileConvertedOK(maxAllTimeFile, (int)CheckType.Format, LastConvertedType.Tile, (int)OutputUnit.Mesh, files, SinsuiConfig.Instance.LegendCsvPaths[LegendType.FloodTime]);
                                         isChanged = true;
                                     }
                                     results.Add(CreateConvertResultOK(string.Format("タイルデータへ変換しました。[{0}]", info.OutputFolderPath)));

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using SinsuiCore.BuisinessLogic.Result;
-using SinsuiCore.Common.GlobalValue;
+using static SinsuiCore.Common.GlobalValue;
 using SinsuiCore.Config;
 
 namespace SinsuiCore.BuisinessLogic

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using SinsuiCore.BuisinessLogic.Result;
-using SinsuiCore.Common.GlobalValue;
+using static SinsuiCore.Common.GlobalValue;
 
 namespace SinsuiCore.BuisinessLogic
 {

@@ -1,6 +1,6 @@
 using SinsuiCore.BuisinessLogic.Result;
 using SinsuiCore.Common;
-using SinsuiCore.Common.GlobalValue;
+using static SinsuiCore.Common.GlobalValue;
 using SinsuiCore.Config;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using MeshLib;
 using SinsuiCore.BuisinessLogic.Result;
 using SinsuiCore.Common;
-using SinsuiCore.Common.GlobalValue;
+using static SinsuiCore.Common.GlobalValue;
 using SinsuiCore.Converter;
 using SinsuiCore.Converter.Mesh;
 using SinsuiCore.Utility;
@@ -301,13 +301,13 @@ namespace SinsuiCore.BuisinessLogic
             // Mesh2 is checked before Mesh3, and any other case falls back to Mesh1.
             if (FileSplitInfo.IsOutputMesh2(split, meshcode))
             {
-                return MeshcodeDimension.Mesh2;
+                return MeshcodeDimension.Second;
             }
             if (FileSplitInfo.IsOutputMesh3(split, meshcode))
             {
-                return MeshcodeDimension.Mesh3;
+                return MeshcodeDimension.Third;
             }
-            return MeshcodeDimension.Mesh1;
+            return MeshcodeDimension.First;
         }
 
 
@@ -573,6 +573,16 @@ namespace SinsuiCore.BuisinessLogic
             // Reporting 0 right away shows the start of the slot and the message for the new
             // office.
             this.ProgressHandler(msg, 0);
+        }
+
+        /// <summary>
+        /// 小管理ごとの進捗情報オフセットを設定します。進捗率は変えません。
+        /// </summary>
+        /// <param name="msg">進捗メッセージ</param>
+        /// <param name="offset">進捗情報オフセット</param>
+        protected void SetProgInfo(string msg, double offset)
+        {
+            this.SetProgInfo(msg, offset, this.progRate);
         }
 
         /// <summary>

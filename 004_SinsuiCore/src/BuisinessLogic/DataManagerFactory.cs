@@ -97,11 +97,11 @@ namespace SinsuiCore.BuisinessLogic
         /// <returns>洪水フォルダのマネージャ</returns>
         public static CsvKozuiFolderManager CsvKozuiFolderFactory(string folderPath, SinsuiMode mode)
         {
-            // Only Normal mode creates a manager, and every other mode gives null, which Factory
+            // Only Kozui mode creates a manager, and every other mode gives null, which Factory
             // skips.
             switch (mode)
             {
-                case SinsuiMode.Normal:
+                case SinsuiMode.Kozui:
                     return new CsvKozuiFolderManager(folderPath);
             }
 
@@ -118,7 +118,7 @@ namespace SinsuiCore.BuisinessLogic
         {
             switch (mode)
             {
-                case SinsuiMode.Normal:
+                case SinsuiMode.Kozui:
                     return new CsvSuikeiCodeFolderManager(folderPath);
             }
 
@@ -135,7 +135,7 @@ namespace SinsuiCore.BuisinessLogic
         {
             switch (mode)
             {
-                case SinsuiMode.Normal:
+                case SinsuiMode.Kozui:
                     return new CsvOfficeCodeFolderManager(folderPath);
             }
 
@@ -152,7 +152,7 @@ namespace SinsuiCore.BuisinessLogic
         {
             switch (mode)
             {
-                case SinsuiMode.Normal:
+                case SinsuiMode.Kozui:
                     return new CsvShinsuiCodeFolderManager(folderPath);
             }
 
@@ -169,7 +169,7 @@ namespace SinsuiCore.BuisinessLogic
         {
             switch (mode)
             {
-                case SinsuiMode.Normal:
+                case SinsuiMode.Kozui:
                     return new CsvScaleCodeFolderManager(folderPath);
             }
 
@@ -186,7 +186,7 @@ namespace SinsuiCore.BuisinessLogic
         {
             switch (mode)
             {
-                case SinsuiMode.Normal:
+                case SinsuiMode.Kozui:
                     // The declared return type is the base manager, but a flood-specific subclass
                     // is created.
                     return new CsvKasenCodeFolderKozuiManager(folderPath);
@@ -205,7 +205,7 @@ namespace SinsuiCore.BuisinessLogic
         {
             switch (mode)
             {
-                case SinsuiMode.Normal:
+                case SinsuiMode.Kozui:
                     return new CsvOfficialFolderManager(folderPath);
             }
             return null;
@@ -221,7 +221,7 @@ namespace SinsuiCore.BuisinessLogic
         {
             switch (mode)
             {
-                case SinsuiMode.Normal:
+                case SinsuiMode.Kozui:
                     return new CsvPdfFolderManager(folderPath);
             }
             return null;
@@ -237,7 +237,7 @@ namespace SinsuiCore.BuisinessLogic
         {
             switch (mode)
             {
-                case SinsuiMode.Normal:
+                case SinsuiMode.Kozui:
                     return new CsvKensakuKozuiManager(folderPath);
             }
 
@@ -254,7 +254,7 @@ namespace SinsuiCore.BuisinessLogic
         {
             switch (mode)
             {
-                case SinsuiMode.Normal:
+                case SinsuiMode.Kozui:
                     return new CsvMaxAllKozuiManager(folderPath);
             }
 
@@ -271,7 +271,7 @@ namespace SinsuiCore.BuisinessLogic
         {
             switch (mode)
             {
-                case SinsuiMode.Normal:
+                case SinsuiMode.Kozui:
                     return new CsvCaseBreakPointManager(folderPath);
             }
 

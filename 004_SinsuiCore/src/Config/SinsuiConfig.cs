@@ -109,13 +109,13 @@ namespace SinsuiCore.Config {
             // A configured path is used only if the file exists. Otherwise the relative default
             // under the legend folder is returned without being resolved to a full path.
             string path1 = XmlConfig.ReadFilePath(xdoc, "/sinsui/legend/flooddepth1", Path.Combine(LegendCsvFolder, "legend_flooddepth1.csv"));
-            paths.Add(LegendType.FloodDepth_Kozui_1, path1);
+            paths.Add(LegendType.FloodDepth1, path1);
             string path2 = XmlConfig.ReadFilePath(xdoc, "/sinsui/legend/flooddepth2", Path.Combine(LegendCsvFolder, "legend_flooddepth2.csv"));
-            paths.Add(LegendType.FloodDepth_Kozui_2, path2);
+            paths.Add(LegendType.FloodDepth2, path2);
             string path3 = XmlConfig.ReadFilePath(xdoc, "/sinsui/legend/flowspeed", Path.Combine(LegendCsvFolder, "legend_flowspeed.csv"));
-            paths.Add(LegendType.FlowVelocity_Kozui, path3);
+            paths.Add(LegendType.FlowSpeed, path3);
             string path4 = XmlConfig.ReadFilePath(xdoc, "/sinsui/legend/floodtime", Path.Combine(LegendCsvFolder, "legend_floodtime.csv"));
-            paths.Add(LegendType.FloodTime_Kozui, path4);
+            paths.Add(LegendType.FloodTime, path4);
             return paths;
         }
 
@@ -130,7 +130,7 @@ namespace SinsuiCore.Config {
             // Each type's built-in legend starts with a transparent entry at double.MinValue as
             // the lowest threshold. Its boundaries increase from there, and these lists are passed
             // to LoadLegend together with the CSV path.
-            List<Legend> lg1 = LegendManager.LoadLegend(paths[LegendType.FloodDepth_Kozui_1], new List<Legend>() {
+            List<Legend> lg1 = LegendManager.LoadLegend(paths[LegendType.FloodDepth1], new List<Legend>() {
                 new Legend(0, 0, 0, 0, double.MinValue),
                 new Legend(247, 245, 169, 255, 0),
                 new Legend(255, 216, 192, 255, 0.5),
@@ -138,8 +138,8 @@ namespace SinsuiCore.Config {
                 new Legend(255, 145, 145, 255, 5),
                 new Legend(242, 133, 201, 255, 10),
                 new Legend(220, 122, 220, 255, 20)});
-            list.Add(LegendType.FloodDepth_Kozui_1, lg1);
-            List<Legend> lg2 = LegendManager.LoadLegend(paths[LegendType.FloodDepth_Kozui_2], new List<Legend>() {
+            list.Add(LegendType.FloodDepth1, lg1);
+            List<Legend> lg2 = LegendManager.LoadLegend(paths[LegendType.FloodDepth2], new List<Legend>() {
                 new Legend(0, 0, 0, 0, double.MinValue),
                 new Legend(255, 255, 179, 255, 0),
                 new Legend(247, 245, 169, 255, 0.3),
@@ -149,8 +149,8 @@ namespace SinsuiCore.Config {
                 new Legend(255, 145, 145, 255, 5),
                 new Legend(242, 133, 201, 255, 10),
                 new Legend(220, 122, 220, 255, 20)});
-            list.Add(LegendType.FloodDepth_Kozui_2, lg2);
-            List<Legend> lg3 = LegendManager.LoadLegend(paths[LegendType.FlowVelocity_Kozui], new List<Legend>() {
+            list.Add(LegendType.FloodDepth2, lg2);
+            List<Legend> lg3 = LegendManager.LoadLegend(paths[LegendType.FlowSpeed], new List<Legend>() {
                 new Legend(0, 0, 0, 0, double.MinValue),
                 new Legend(0, 0, 159, 255, 0.01),
                 new Legend(0, 136, 255, 255, 0.5),
@@ -159,10 +159,10 @@ namespace SinsuiCore.Config {
                 new Legend(255, 127, 127, 255, 2),
                 new Legend(255, 0, 0, 255, 2.5),
                 new Legend(255, 0, 255, 255, 3)});
-            list.Add(LegendType.FlowVelocity_Kozui, lg3);
+            list.Add(LegendType.FlowSpeed, lg3);
             // Flood time thresholds are in minutes, so 12 * 60 = 720 is 12 hours and 4 * 7 * 24 *
             // 60 = 40320 is 4 weeks.
-            List<Legend> lg4 = LegendManager.LoadLegend(paths[LegendType.FloodTime_Kozui], new List<Legend>() {
+            List<Legend> lg4 = LegendManager.LoadLegend(paths[LegendType.FloodTime], new List<Legend>() {
                 new Legend(0, 0, 0, 0, double.MinValue),
                 new Legend(160, 210, 255, 255, 1),
                 new Legend(0, 65, 255, 255, 12 * 60),
@@ -171,7 +171,7 @@ namespace SinsuiCore.Config {
                 new Legend(255, 40, 0, 255, 7 * 24 * 60),
                 new Legend(180, 0, 104, 255, 2 * 7 * 24 * 60),
                 new Legend(96, 0, 96, 255, 4 * 7 * 24 * 60), });
-            list.Add(LegendType.FloodTime_Kozui, lg4);
+            list.Add(LegendType.FloodTime, lg4);
             return list;
         }
 
@@ -201,9 +201,9 @@ namespace SinsuiCore.Config {
         public static SinsuiOptions GetOptions(SinsuiMode mode) {
             SinsuiOptions result = null;
             switch (mode) {
-                // Flood is the only mode handled, so any other mode leaves result null and the
+                // Kozui is the only mode handled, so any other mode leaves result null and the
                 // next line throws.
-                case SinsuiMode.Flood: result = GetFloodOptions(); break;
+                case SinsuiMode.Kozui: result = GetFloodOptions(); break;
             }
             result.Mode = mode;
             return result;

@@ -7,7 +7,7 @@ using System.Threading;
 using SinsuiCore.BuisinessLogic.Files;
 using SinsuiCore.BuisinessLogic.Result;
 using SinsuiCore.Converter.Contour;
-using SinsuiCore.Utility.FileSplitInfo;
+using static SinsuiCore.Utility.FileSplitInfo;
 
 namespace SinsuiCore.Converter
 {
@@ -138,7 +138,7 @@ namespace SinsuiCore.Converter
         /// <returns>判定結果</returns>
         protected bool IsOk(List<FormatCheckResult> results)
         {
-            if (results.Any(c => c.Result != BuisinessLogic.Result.FormatCheckResult.CheckResult.Ok)) return false;
+            if (results.Any(c => c.Result != BuisinessLogic.Result.ResultCode.OK)) return false;
             else return true;
         }
 

@@ -361,9 +361,9 @@ namespace SinsuiCore.Tile
 
             using (StreamWriter sw = new StreamWriter(filePath, false, Enc))
             {
-                // The variable name depends on the type: maxall for NonTime, maxall_time
+                // The variable name depends on the type: maxall for MaxAll, maxall_time
                 // otherwise.
-                if (type == MeshTileType.NonTime)
+                if (type == MeshTileType.MaxAll)
                 {
                     sw.WriteLine($"var maxall = {{");
                 }

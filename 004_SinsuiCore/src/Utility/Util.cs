@@ -5,8 +5,6 @@ using Hnx8.ReadJEnc;
 using MeshLib;
 using MeshLib.Entity;
 using SinsuiCore.Common;
-using SinsuiCore.Common.Config;
-using SinsuiCore.ExceptionHandling.Exception;
 using SinsuiCore.Tile;
 using SinsuiCore.Tile.Entity;
 using System;
@@ -200,13 +198,13 @@ namespace SinsuiCore.Utility
             if (FileSplitInfo.IsOutputMesh2(split, meshcode))
             {
                 // 2次メッシュで分割するように設定されている場合
-                ret = MeshUtility.GroupByMeshcode(meshs, MeshcodeDimension.Mesh2);
+                ret = MeshUtility.GroupByMeshcode(meshs, MeshcodeDimension.Second);
             }
 
             if (FileSplitInfo.IsOutputMesh3(split, meshcode))
             {
                 // 3次メッシュで分割するように設定されている場合
-                ret = MeshUtility.GroupByMeshcode(meshs, MeshcodeDimension.Mesh3);
+                ret = MeshUtility.GroupByMeshcode(meshs, MeshcodeDimension.Third);
             }
 
             if (FileSplitInfo.IsOutputWhole(split, meshcode))
@@ -235,14 +233,14 @@ namespace SinsuiCore.Utility
             if (FileSplitInfo.IsOutputMesh2(split, meshcode))
             {
                 // 2次メッシュで分割するように設定されている場合
-                string meshGroupCode = MeshUtility.GetGroupByMeshcode(mesh, MeshcodeDimension.Mesh2);
+                string meshGroupCode = MeshUtility.GetGroupByMeshcode(mesh, MeshcodeDimension.Second);
                 ret.Add(meshGroupCode);
             }
 
             if (FileSplitInfo.IsOutputMesh3(split, meshcode))
             {
                 // 3次メッシュで分割するように設定されている場合
-                string meshGroupCode = MeshUtility.GetGroupByMeshcode(mesh, MeshcodeDimension.Mesh3);
+                string meshGroupCode = MeshUtility.GetGroupByMeshcode(mesh, MeshcodeDimension.Third);
                 ret.Add(meshGroupCode);
             }
 

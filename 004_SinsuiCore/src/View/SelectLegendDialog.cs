@@ -21,7 +21,7 @@ namespace SinsuiCore.View
         {
             // 初期描画
 
-            if (SinsuiConfig.Instance.FloodDepthLegendType == LegendLib.LegendType.Standard)
+            if (SinsuiConfig.Instance.FloodDepthLegendType == LegendLib.LegendType.FloodDepth1)
             {
                 this.rdoStandard.Checked = true;
             }
@@ -30,8 +30,8 @@ namespace SinsuiCore.View
                 this.rdoDetail.Checked = true;
             }
 
-            this.ucLegendStandard.SetLegend(SinsuiConfig.Instance.Legends[LegendLib.LegendType.Standard]);
-            this.ucLegendDetail.SetLegend(SinsuiConfig.Instance.Legends[LegendLib.LegendType.Detail]);
+            this.ucLegendStandard.SetLegend(SinsuiConfig.Instance.Legends[LegendLib.LegendType.FloodDepth1]);
+            this.ucLegendDetail.SetLegend(SinsuiConfig.Instance.Legends[LegendLib.LegendType.FloodDepth2]);
         }
 
         /// <summary>
@@ -44,11 +44,11 @@ namespace SinsuiCore.View
 
             if (this.rdoStandard.Checked)
             {
-                SinsuiConfig.Instance.FloodDepthLegendType = LegendLib.LegendType.Standard;
+                SinsuiConfig.Instance.FloodDepthLegendType = LegendLib.LegendType.FloodDepth1;
             }
             else
             {
-                SinsuiConfig.Instance.FloodDepthLegendType = LegendLib.LegendType.Detail;
+                SinsuiConfig.Instance.FloodDepthLegendType = LegendLib.LegendType.FloodDepth2;
             }
 
             this.Close();

@@ -1,5 +1,5 @@
 using SinsuiCore.Utility;
-using SinsuiCore.Utility.FileSplitInfo;
+using static SinsuiCore.Utility.FileSplitInfo;
 using System;
 using System.Windows.Forms;
 using static SinsuiCore.Utility.FileSplitInfo.FileSplit;

@@ -22,7 +22,29 @@ namespace SinsuiCore.BuisinessLogic.Entities
         /// <summary>等高線シェイプ</summary>
         ContourShape = 7,
         /// <summary>等高線シェイプ分割</summary>
-        ContourShapeSplit = 8
+        ContourShapeSplit = 8,
+        /// <summary>ラスタ</summary>
+        Raster = 9,
+        /// <summary>ラスタ分割</summary>
+        RasterSplit = 10
+    }
+
+    /// <summary>
+    /// チェックの種類（チェック履歴のバージョン）
+    /// </summary>
+    public enum CheckType
+    {
+        /// <summary>フォーマットチェック</summary>
+        Format = 0
+    }
+
+    /// <summary>
+    /// 出力単位（変換履歴のバージョン）
+    /// </summary>
+    public enum OutputUnit
+    {
+        /// <summary>メッシュ</summary>
+        Mesh = 0
     }
 
     /// <summary>

@@ -465,10 +465,10 @@ namespace SinsuiCore.BuisinessLogic.Files
                         if (legendIdentical)
                         {
                             // 変換済み凡例が水深で変換設定の凡例と不一致場合チェックNG
-                            if (legendFile.Name.Equals(Path.GetFileName(SinsuiConfig.Instance.LegendCsvPaths[LegendLib.LegendType.PUBLIC])) &&
-                                SinsuiConfig.Instance.FloodDepthLegendType == LegendLib.LegendType.OWN ||
-                                legendFile.Name.Equals(Path.GetFileName(SinsuiConfig.Instance.LegendCsvPaths[LegendLib.LegendType.OWN])) &&
-                                SinsuiConfig.Instance.FloodDepthLegendType == LegendLib.LegendType.PUBLIC)
+                            if (legendFile.Name.Equals(Path.GetFileName(SinsuiConfig.Instance.LegendCsvPaths[LegendLib.LegendType.FloodDepth1])) &&
+                                SinsuiConfig.Instance.FloodDepthLegendType == LegendLib.LegendType.FloodDepth2 ||
+                                legendFile.Name.Equals(Path.GetFileName(SinsuiConfig.Instance.LegendCsvPaths[LegendLib.LegendType.FloodDepth2])) &&
+                                SinsuiConfig.Instance.FloodDepthLegendType == LegendLib.LegendType.FloodDepth1)
                             {
                                 legendIdentical = false;
                             }

@@ -2,7 +2,6 @@ using SinsuiCore.BuisinessLogic.Result;
 using SinsuiCore.BuisinessLogic.Files.Columns;
 using System.Collections.Generic;
 using SinsuiCore.BuisinessLogic.Entities;
-using CsvFile;
 using SinsuiCore.BuisinessLogic.Files.Line;
 using MeshLib.Entity;
 using SinsuiCore.Extensions;

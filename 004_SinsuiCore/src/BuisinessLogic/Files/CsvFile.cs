@@ -298,22 +298,22 @@ namespace SinsuiCore.BuisinessLogic.Files {
         }
 
         protected string CreateFourCornersMessage(CheckFourCornersResult result) {
-            if (result == CheckFourCornersResult.ErrorLonP1LonP4) {
+            if (result == CheckFourCornersResult.DiffWestLon) {
                 return "P1とP4は、同経度としてください。";
             }
-            else if (result == CheckFourCornersResult.ErrorLonP2LonP3) {
+            else if (result == CheckFourCornersResult.DiffEastLon) {
                 return "P2とP3は、同経度としてください。";
             }
-            else if (result == CheckFourCornersResult.ErrorLatP1LatP2) {
+            else if (result == CheckFourCornersResult.DiffSouthLat) {
                 return "P1とP2は、同緯度としてください。";
             }
-            else if (result == CheckFourCornersResult.ErrorLatP3LatP4) {
+            else if (result == CheckFourCornersResult.DiffNorthLat) {
                 return "P3とP4は、同緯度としてください。";
             }
-            else if (result == CheckFourCornersResult.ErrorLonP2GtP1) {
+            else if (result == CheckFourCornersResult.ReverseLon) {
                 return "P2はP1より大きい経度としてください。";
             }
-            else if (result == CheckFourCornersResult.ErrorLatP4GtP1) {
+            else if (result == CheckFourCornersResult.ReverseLat) {
                 return "P4はP1より大きい緯度としてください。";
             }
             // An empty string means the four corners passed or the result has no message mapped.

@@ -8,7 +8,6 @@ using SinsuiCore.BuisinessLogic.Entities;
 using SinsuiCore.BuisinessLogic.Files.Columns;
 using SinsuiCore.BuisinessLogic.Files.Line;
 using SinsuiCore.BuisinessLogic.Result;
-using SinsuiCore.Facility.Entity;
 using SinsuiCore.Properties;
 using System.Collections.Generic;
 

@@ -6,7 +6,7 @@ using SinsuiCore.BuisinessLogic.Files.Line;
 using SinsuiCore.Common;
 using SinsuiCore.Tile.Entity;
 using SinsuiCore.Utility;
-using SinsuiCore.Utility.FileSplitInfo;
+using static SinsuiCore.Utility.FileSplitInfo;
 using System.Collections.Generic;
 
 namespace SinsuiCore.BuisinessLogic.Files

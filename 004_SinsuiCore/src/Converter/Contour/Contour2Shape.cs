@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using GsfLib.Contour.Entity;
 using LegendLib;
 using SinsuiCore.Utility;
 namespace SinsuiCore.Converter.Contour {
@@ -58,7 +57,7 @@ namespace SinsuiCore.Converter.Contour {
                 string folder = Path.GetDirectoryName(shapefilename);
                 string name = Path.GetFileNameWithoutExtension(contfile);
                 string path = Path.Combine(folder, name);
-                var sw = new ShapeLib.ShapefileWriter(path, ShapeLib.ShapeTypes.Polyline);
+                var sw = new ShapefileWriter(path, ShapeTypes.Polyline);
                 try {
                     sw.ShapeFileOpen();
                     var polylines = new List<ShapePolyLine>();
@@ -81,7 +80,7 @@ namespace SinsuiCore.Converter.Contour {
                     }
                     sw.WriteShxHeader();
                     //フィールド情報書込
-                    var df = new ShapeLib.dbfSetting();
+                    var df = new dbfSetting();
                     // Types not handled in SetDbf add no fields, so the dbf is written with no
                     // attribute columns for them.
                     SetDbf(df, type);
@@ -107,15 +106,15 @@ namespace SinsuiCore.Converter.Contour {
         /// </summary>
         /// <param name="ds">ブロックテーブルデータ</param>
         /// <param name="type">凡例タイプ</param>
-        private void SetDbf(ShapeLib.dbfSetting ds, LegendType type) {
+        private void SetDbf(dbfSetting ds, LegendType type) {
             // Flood depth keeps 2 decimals in a width of 8, while flood time is stored as an
             // integer in a width of 10.
             switch (type) {
-                case LegendType.FloodDepth_Kozui_1:
-                case LegendType.FloodDepth_Kozui_2:
+                case LegendType.FloodDepth1:
+                case LegendType.FloodDepth2:
                     ds.AddField("浸水深", 8, 2, 'N');
                     break;
-                case LegendType.FloodTime_Kozui:
+                case LegendType.FloodTime:
                     ds.AddField("浸水時間", 10, 0, 'N');
                     break;
             }
@@ -131,7 +130,7 @@ namespace SinsuiCore.Converter.Contour {
         /// 等高線データを読み込む
         /// </summary>
         /// <param name="contorefilename">等高線csvファイル</param>
-        public List<GsfLib.Contour.Entity.PolyLine> readContour(string contorefilename) {
+        public List<PolyLine> readContour(string contorefilename) {
             // Callers that do not pass an encoding read the file as ASCII.
             return readContour(contorefilename, System.Text.Encoding.ASCII);
         }
@@ -141,7 +140,7 @@ namespace SinsuiCore.Converter.Contour {
         /// </summary>
         /// <param name="contorefilename">等高線csvファイル</param>
         /// <param name="encoding">csvのエンコード</param>
-        public List<GsfLib.Contour.Entity.PolyLine> readContour(string contorefilename, Encoding encoding) {
+        public List<PolyLine> readContour(string contorefilename, Encoding encoding) {
             // A missing file is recorded as an error at line 0, column 0, and null is returned
             // instead of an empty list.
             if (!File.Exists(contorefilename)) {
@@ -151,7 +150,7 @@ namespace SinsuiCore.Converter.Contour {
 
             using (var sr = new System.IO.StreamReader(contorefilename, encoding)) {
                 string line;
-                var polygons = new List<GsfLib.Contour.Entity.PolyLine>();
+                var polygons = new List<PolyLine>();
                 int lineCnt = 0;
 
                 while ((line = sr.ReadLine()) != null) {

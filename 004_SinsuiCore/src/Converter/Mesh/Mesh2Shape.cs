@@ -5,9 +5,7 @@ using System.IO;
 using System.Data;
 using System.Threading;
 using SinsuiCore.Utility;
-using SinsuiCore.Utility.DataEncoding;
-using SinsuiCore.Utility.FileSplitInfo;
-using SinsuiCore.Utility.SimpleLinqToCsv;
+using static SinsuiCore.Utility.FileSplitInfo;
 using SinsuiCore.BuisinessLogic.Result;
 using SinsuiCore.BuisinessLogic.Files;
 using SinsuiCore.BuisinessLogic.Entities;
@@ -96,7 +94,7 @@ namespace SinsuiCore.Converter.Mesh
             {
                 // Form の取次ぎ可能なエラー情報に変換して保存
                 MeshReadErrors.AddRange(checkResult.
-                    Where(c => c.Result != FormatCheckResultType.OK).
+                    Where(c => c.Result != ResultCode.OK).
                     Select(c => ConvertError(c)));
                 return -1;
             }
@@ -460,14 +458,14 @@ namespace SinsuiCore.Converter.Mesh
             double progress = 0;
 
             // 各ケースの読み込み
-            string csvFolder = Path.Combine(rootFolder, this.GetCsvFolderName(this.FolderIdTime));
+            string csvFolder = Path.Combine(rootFolder, this.GetCsvFolderName(FolderIdTime));
             foreach (string Case in caseList)
             {
                 try
                 {
                     this.ConfirmCancel();
 
-                    string fileName = string.Format("{0}_{1}.csv", Case, this.FolderIdTime);
+                    string fileName = string.Format("{0}_{1}.csv", Case, FolderIdTime);
                     string filePath = Path.Combine(csvFolder, fileName);  // ファイルパスの作成
 
                     NotifyProgress(filePath, (int)(10 + progress));
@@ -521,7 +519,7 @@ namespace SinsuiCore.Converter.Mesh
 
                             // shape ファイルの出力
                             if (-1 ==
-                                this.WriteTimeShape<CsvCaseTimeFile>(csv, rootFolder, this.FolderIdTime, timeCr, outputMode, lastMeshcode))
+                                this.WriteTimeShape<CsvCaseTimeFile>(csv, rootFolder, FolderIdTime, timeCr, outputMode, lastMeshcode))
                             {
                                 return -1;
                             }

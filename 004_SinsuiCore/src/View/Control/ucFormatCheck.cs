@@ -9,7 +9,6 @@ using SinsuiCore.BuisinessLogic;
 using SinsuiCore.BuisinessLogic.Result;
 using SinsuiCore.Common;
 using SinsuiCore.Utility;
-using SinsuiCore.View.Dialog;
 using System.IO;
 
 
@@ -104,7 +103,7 @@ namespace SinsuiCore.View.Control
 				else
 				{
 					// True only when no result is NG; an empty result list also gives true.
-					return !results.Any(r => r.Result != ResultType.Normal);
+					return !results.Any(r => r.Result != ResultCode.OK);
 				}
 			}
 			finally
@@ -150,7 +149,7 @@ namespace SinsuiCore.View.Control
 
 			var items = result.Select(r => this.CreateReportItem(r)).ToList();
 
-			var ngCount = result.Count(r => r.Result != ResultType.Normal);
+			var ngCount = result.Count(r => r.Result != ResultCode.OK);
 			// Everything that is not Normal counts as NG, so OK plus NG always equals the result
 			// count.
 			var okCount = result.Count() - ngCount;
@@ -180,7 +179,7 @@ namespace SinsuiCore.View.Control
 			// cell blank, e.g. LineNo 4 shows "5", -1 shows "".
 			var item = new ListViewItem(new string[] { result.Result.ToString(), result.Message, result.FilePath, result.LineNo >= 0 ? (result.LineNo + 1).ToString() : string.Empty, result.ColNo >= 0 ? (result.ColNo + 1).ToString() : string.Empty, });
 
-			if (result.Result != ResultType.Normal)
+			if (result.Result != ResultCode.OK)
 			{
 				this.SetErrorRow(item);
 			}

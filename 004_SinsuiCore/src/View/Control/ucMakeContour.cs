@@ -71,7 +71,7 @@ namespace SinsuiCore.View.Control
 				sb.Append(result.ToString()).Append("\r\n");
 				// Every non-Normal result counts as NG; one NG turns the closing line into the
 				// failure message.
-				if (result.Result == ResultType.Normal)
+				if (result.Result == ResultCode.OK)
 				{
 					okCount++;
 

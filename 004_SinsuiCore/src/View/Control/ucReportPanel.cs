@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using SinsuiCore.BuisinessLogic.Result;
 using SinsuiCore.Common;
-using SinsuiCore.Common.Config;
 
 namespace SinsuiCore.View.Control
 {

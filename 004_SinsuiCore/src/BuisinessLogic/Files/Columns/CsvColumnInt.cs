@@ -41,13 +41,13 @@ namespace SinsuiCore.BuisinessLogic.Files.Columns
         /// <param name="no">列番号</param>
         /// <param name="minLen">最小文字数</param>
         /// <param name="maxLen">最大文字数</param>
-        /// <param name="minVal">最小値</param>
+        /// <param name="minValue">最小値</param>
         /// <param name="maxVal">最大値</param>
-        public CsvColumnInt(int no, int? minLen, int? maxLen, int? minVal, int? maxVal) : base(no)
+        public CsvColumnInt(int no, int? minLen = null, int? maxLen = null, int? minValue = null, int? maxVal = null) : base(no)
         {
             MinLength = minLen;
             MaxLength = maxLen;
-            MinValue = minVal;
+            MinValue = minValue;
             MaxValue = maxVal;
         }
 

@@ -41,7 +41,7 @@ namespace SinsuiCore.BuisinessLogic.Files.Columns
         /// <param name="no">カラムインデックス</param>
         /// <param name="minVal">入力許可する最小値</param>
         /// <param name="maxVal">入力許可する最大値</param>
-        public CsvColumnReal(int no, double? minVal, double? maxVal)
+        public CsvColumnReal(int no, double? minVal = null, double? maxVal = null)
             : base(no)
         {
             // Either bound may be null, which is passed on to the range check as it stands.

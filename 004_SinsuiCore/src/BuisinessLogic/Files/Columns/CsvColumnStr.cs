@@ -49,7 +49,7 @@ namespace SinsuiCore.BuisinessLogic.Files.Columns
         /// <param name="narrow">入力許可する半角文字の有無</param>
         /// <param name="wide">入力許可する全角文字の有無</param>
         /// <param name="format">入力許可する形式</param>
-        public CsvColumnStr(int no, int? minLen, int? maxLen, bool narrow, bool wide, string format)
+        public CsvColumnStr(int no, int? minLen, int? maxLen, bool narrow, bool wide, string format = null)
             : base(no)
         {
             MinLength = minLen;
@@ -57,6 +57,21 @@ namespace SinsuiCore.BuisinessLogic.Files.Columns
             PermitNarrow = narrow;
             PermitWide = wide;
             Format = format;
+        }
+
+        /// <summary>
+        /// 入力チェック(文字列)
+        /// </summary>
+        /// <param name="no">カラムインデックス</param>
+        /// <param name="minLen">入力許可する最小桁数</param>
+        /// <param name="maxLen">入力許可する最大桁数</param>
+        /// <param name="format">入力許可する形式</param>
+        /// <param name="isHalfOnly">半角のみ許可するか</param>
+        /// <param name="notNull">列の省略を許可しないか</param>
+        public CsvColumnStr(int no, int? minLen = null, int? maxLen = null, string format = null, bool isHalfOnly = false, bool notNull = false)
+            : this(no, minLen, maxLen, true, !isHalfOnly, format)
+        {
+            AllowEmpty = !notNull;
         }
 
         #endregion
