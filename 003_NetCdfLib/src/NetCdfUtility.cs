@@ -52,10 +52,10 @@ namespace NetCdfLib
                     Directory.SetCurrentDirectory(currentDir);
                 }
 
-                // Elements are matched in the NcML 2.2 namespace; unqualified names would find
-                // nothing.
-                XNamespace xns = "http://www.unidata.ucar.edu/namespaces/netcdf/ncml-2.2";
+                // Elements are matched in the NcML 2.2 namespace of the root, which ncdump writes
+                // as http or https depending on its version; unqualified names would find nothing.
                 XDocument xdoc = XDocument.Load(ncmlFilePath);
+                XNamespace xns = xdoc.Root.Name.Namespace;
 
                 // Dimensions are read before variables because variable shapes are resolved
                 // against this list.
