@@ -44,28 +44,12 @@ namespace LoggerLib
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        /// <param name="folder">ログフォルダ（'\' 区切りも可）</param>
+        /// <param name="folder">ログフォルダ</param>
         /// <param name="level">出力する最も詳細なレベル</param>
         public Logger(string folder, LogLevel level)
         {
-            string f = string.IsNullOrEmpty(folder) ? "log" : folder;
-            if (Path.DirectorySeparatorChar == '/')
-            {
-                // Windows 形式の区切り（".\\log" など）を Unix でも使えるようにする
-                f = f.Replace('\\', '/');
-                while (f.Contains("//"))
-                {
-                    f = f.Replace("//", "/");
-                }
-            }
-            this.folder = f;
+            this.folder = folder;
             this.level = level;
-        }
-
-        /// <summary>設定されたログ出力レベル</summary>
-        public LogLevel Level
-        {
-            get { return this.level; }
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using KmlLib;
 
 namespace SinsuiCore.Config
 {

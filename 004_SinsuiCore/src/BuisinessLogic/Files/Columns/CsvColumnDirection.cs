@@ -14,9 +14,9 @@ namespace SinsuiCore.BuisinessLogic.Files.Columns
 
     public CsvColumnDirection(int no) : base(no) { }
 
-    public override List<FormatCheckResultInfo> CheckFormat(string col)
+    public override List<FormatCheckResult> CheckFormat(string col)
     {
-      var infos = new List<FormatCheckResultInfo>();
+      var infos = new List<FormatCheckResult>();
       
       // Case is ignored, so "nne" passes. A null col throws here.
       if (!Directions.Any(d => d.Equals(col.ToUpper())))
