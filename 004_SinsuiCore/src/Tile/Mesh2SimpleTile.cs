@@ -276,7 +276,7 @@ namespace SinsuiCore.Tile
                                             PixelFormat.Format8bppIndexed);
 
                                         // マーシャリングは非常に低速なので配列に書き込んでから一度のマーシャリングで画像にする
-                                        byte[] values = new byte[size * size];
+                                        byte[] values = new byte[bmpData.Stride * size];
 
                                         // 値を格納
                                         for (int y = 0; y < splitCount; y++)
@@ -295,7 +295,7 @@ namespace SinsuiCore.Tile
                                                         // 195..199.
                                                         int py = (splitCount - 1 - y) * 5 + yy;
                                                         int px = x * 5 + xx;
-                                                        values[py * size + px] = c;
+                                                        values[py * bmpData.Stride + px] = c;
                                                     }
                                                 }
                                             }

@@ -430,6 +430,7 @@ namespace SinsuiCore.BuisinessLogic.Files
                     // conversion.
                     foreach (LastConvertedFileInfoEntity legendFile in converted.LegendFiles)
                     {
+                        legendIdentical = false;
                         foreach (KeyValuePair<LegendLib.LegendType, string> defaultPath in SinsuiConfig.Instance.LegendCsvPaths)
                         {
                             // 変換済み凡例が既定のパスに存在している

@@ -37,9 +37,8 @@ namespace SinsuiCore.BuisinessLogic.Files
         {
             (LineFolder.Col.Item as CsvColumnStr).Format = GetFolderNameFormat();
 
-            // Only a parent folder named "merge" in lowercase matches, because Equals is
-            // case-sensitive. For it, a folder count of 0 is allowed.
-            if (Path.GetFileName(Path.GetDirectoryName(filePath)).Equals("MERGE".ToLower()))
+            // A parent folder named MERGE (any letter case) allows a folder count of 0.
+            if (Path.GetFileName(Path.GetDirectoryName(filePath)).ToLower().Equals("MERGE".ToLower()))
             {
                 (LineFolderCount.Col.Input as CsvColumnInt).MinValue = 0;
             }

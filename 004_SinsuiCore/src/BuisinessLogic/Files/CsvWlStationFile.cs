@@ -87,13 +87,11 @@ namespace SinsuiCore.BuisinessLogic.Files
                 // number, which is reported apart from an empty value.
                 if (caseNo == null)
                 {
-                    // The reported line number is the first data row's number, not i, so every
-                    // failing row reports the same line.
-                    throw new SinsuiToolException() { ErrorMessage = CreateErrorMessage(LineData.LineInfo.LineNo, line, Msg.DataFileColNotExist, currentFilePath) };
+                    throw new SinsuiToolException() { ErrorMessage = CreateErrorMessage(i, line, Msg.DataFileColNotExist, currentFilePath) };
                 }
                 if (string.IsNullOrEmpty(caseNo))
                 {
-                    throw new SinsuiToolException() { ErrorMessage = CreateErrorMessage(LineData.LineInfo.LineNo, line, Msg.DataError, currentFilePath) };
+                    throw new SinsuiToolException() { ErrorMessage = CreateErrorMessage(i, line, Msg.DataError, currentFilePath) };
                 }
 
                 cases.Add(caseNo);

@@ -465,7 +465,7 @@ namespace SinsuiCore.Converter.Mesh
                 {
                     this.ConfirmCancel();
 
-                    string fileName = string.Format("{0}_{1}.csv", Case, FolderIdTime);
+                    string fileName = string.Format("{0}_{1}.CSV", Case, FolderIdTime);
                     string filePath = Path.Combine(csvFolder, fileName);  // ファイルパスの作成
 
                     NotifyProgress(filePath, (int)(10 + progress));
