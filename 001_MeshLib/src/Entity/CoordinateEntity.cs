@@ -3,6 +3,11 @@ namespace MeshLib.Entity {
         public double Lon { get; set; }
         public double Lat { get; set; }
 
+        /// <summary>
+        /// 経度・緯度のどちらかが数値でない（不正な座標）
+        /// </summary>
+        public bool IsInvalid => double.IsNaN(Lon) || double.IsNaN(Lat);
+
         public CoordinateEntity() { }
 
         public CoordinateEntity(double lon, double lat) {

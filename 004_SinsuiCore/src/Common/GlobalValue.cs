@@ -82,6 +82,7 @@ namespace SinsuiCore.Common {
             Time = 1, //津波到達時間
             Maxall = 2, //最大水位
             MaxallTime = 3, //最大水位到達時間
+            Dzone = 4, //危険区域
 
         }
     }

@@ -447,6 +447,14 @@ namespace SinsuiCore.BuisinessLogic.Files {
             AppendRepresentMeshcode(entity.MeshCode);
         }
 
+        /// <summary>
+        /// 正常な行のメッシュを一覧に集め、代表メッシュコードを登録する
+        /// </summary>
+        protected void CorrectCsvLine<T>(T entity, List<T> entities) where T : MeshEntity {
+            entities.Add(entity);
+            AppendRepresentMeshcode(entity.MeshCode);
+        }
+
         protected virtual void AppendRepresentMeshcode(string meshcode) {
             // The key is the file name up to the first underscore, for example "ABC_01.CSV" gives
             // "ABC".
