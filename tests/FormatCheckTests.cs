@@ -103,7 +103,8 @@ namespace SinsuiTests
         {
             var lines = File.ReadAllLines(file, Sjis);
             lines[lineNo] = text;
-            File.WriteAllLines(file, lines, Sjis);
+            // ツールの CSV と同じく CRLF で書く（Mono の WriteAllLines は LF になる）
+            File.WriteAllText(file, string.Join("\r\n", lines) + "\r\n", Sjis);
         }
 
         [Fact]
@@ -239,7 +240,7 @@ namespace SinsuiTests
                 typeof(System.Windows.Forms.Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lst, new object[] { EventArgs.Empty });
                 var editor = (RichTextBox)panel.Controls.Find("txtEditor", true).Single();
                 Assert.Equal(csv, panel.Controls.Find("txtEditorPath", true).Single().Text);
-                Assert.Equal(bad, editor.SelectedText);
+                Assert.Equal(bad, editor.SelectedText.TrimEnd('\r'));
 
                 editor.Text = editor.Text.Replace(bad, good);
                 ((Button)panel.Controls.Find("btnSave", true).Single()).PerformClick();

@@ -368,9 +368,8 @@ namespace SinsuiCore.View.Control
 				Directory.CreateDirectory(dir);
 			}
 
-			// RichTextBox text uses "\n" line breaks, so they are turned back into "\r\n" before
-			// saving.
-			var data = string.Join("\r\n",this.txtEditor.Text.Split('\n'));
+			// RichTextBox text has "\n" or (under Mono) "\r\n" line breaks; both are saved as "\r\n".
+			var data = string.Join("\r\n",this.txtEditor.Text.Replace("\r\n","\n").Split('\n'));
 			File.WriteAllText(this.txtEditorPath.Text,data,EditorEnc);
 		}
 	}
