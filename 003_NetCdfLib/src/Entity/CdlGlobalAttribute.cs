@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 
 namespace NetCdfLib.Entity
@@ -43,9 +44,9 @@ namespace NetCdfLib.Entity
             }
             else if (ValueDouble.HasValue)
             {
-                // Formatted with the current culture, so the decimal separator may not be the '.'
+                // Formatted with the invariant culture, so the decimal separator is the '.'
                 // that CDL expects.
-                val = ValueDouble.ToString();
+                val = ValueDouble.Value.ToString(CultureInfo.InvariantCulture);
             }
             string str = string.Format("  :{0} = {1};", Name, val);
             writer.WriteLine(str);
