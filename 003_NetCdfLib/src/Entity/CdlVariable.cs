@@ -1,4 +1,5 @@
 using NetCdfLib.Attribute;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -96,11 +97,11 @@ namespace NetCdfLib.Entity
 
         /// <summary>
         /// Applies only scale_factor; Offset is not added. double.Parse throws on malformed input
-        /// and follows the current culture.
+        /// and uses the invariant culture.
         /// </summary>
         public double DoubleParser(string value)
         {
-            double v = double.Parse(value);
+            double v = double.Parse(value, CultureInfo.InvariantCulture);
             if (Factor.HasValue) { v = v * Factor.Value; }
             return v;
         }
@@ -125,8 +126,8 @@ namespace NetCdfLib.Entity
 
         protected void WriteHeader(StreamWriter writer)
         {
-            // Dimensions must be non-null here, or Select throws.
-            string[] dims = this.Dimensions.Select(d => d.Name).ToArray();
+            // A null Dimensions is treated as having no dimensions.
+            string[] dims = (this.Dimensions ?? new CdlDimensions[0]).Select(d => d.Name).ToArray();
             string header = string.Format("    {0} {1}({2});", LabeledEnumAttribute.GetLabel(Type), Name, string.Join(", ", dims));
             writer.WriteLine(header);
         }
@@ -140,8 +141,8 @@ namespace NetCdfLib.Entity
         protected void WriteDouble(StreamWriter writer, string attributeName, double? value)
         {
             if (!value.HasValue) { return; }
-            // Numbers use current-culture formatting, the same as global attributes.
-            WriteAttribute(writer, attributeName, value.ToString());
+            // Numbers use invariant-culture formatting.
+            WriteAttribute(writer, attributeName, value.Value.ToString(CultureInfo.InvariantCulture));
         }
 
         protected void WriteAttribute(StreamWriter writer, string attributeName, string value)
