@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -30,12 +31,12 @@ namespace NetCdfLib
             Cdl retval = new Cdl();
 
             // The NcML file sits next to the input, so that directory must be writable.
-            string ncmlFilePath = ncFilePath + ".NcML";
+            string ncmlFilePath = Path.GetFullPath(ncFilePath) + ".NcML";
 
             try
             {
                 string currentDir = Directory.GetCurrentDirectory();
-                string ncFileDirectory = Path.GetDirectoryName(ncFilePath);
+                string ncFileDirectory = Path.GetDirectoryName(Path.GetFullPath(ncFilePath));
                 try
                 {
                     // ncdump is given only the bare file name, so the working directory must be
@@ -131,9 +132,9 @@ namespace NetCdfLib
             if (type == VariableType.TDouble)
             {
                 double val;
-                // double.TryParse uses the current culture, so a value such as "1.5" can fail
-                // under a comma-decimal culture.
-                if (!double.TryParse(value, out val)) { LogWriter(string.Format("value doesn't double. {0}", xelem.ToString())); return null; }
+                // double.TryParse uses the invariant culture, matching the dot-decimal values
+                // ncdump writes.
+                if (!double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val)) { LogWriter(string.Format("value doesn't double. {0}", xelem.ToString())); return null; }
                 return new CdlGlobalAttribute(name, val);
             }
             return new CdlGlobalAttribute(name, value);
@@ -153,10 +154,10 @@ namespace NetCdfLib
             type = GetVariableType(xtype.Value);
             if (!type.HasValue) { LogWriter(string.Format("type doesn't type. {0}", xelem.ToString())); return null; }
             var xshape = xelem.Attribute("shape");
-            if (xshape == null) { LogWriter(string.Format("shape doesn't exist. {0}", xelem.ToString())); return null; }
-            // The shape is split on single spaces, so any empty token (from a scalar's empty shape
-            // or doubled spaces) finds no dimension and the variable is dropped.
-            foreach (string dim in xshape.Value.Split(' '))
+            if (xshape == null) { return new CdlVariable(type.Value, name) { Dimensions = dims.ToArray() }; }
+            // The shape is split on spaces with empty tokens removed, so a scalar's empty shape
+            // yields no dimensions.
+            foreach (string dim in xshape.Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 // SingleOrDefault throws if two dimensions share a name.
                 var d = allDimensions.SingleOrDefault(dd => dd.Name.Equals(dim));
@@ -193,7 +194,7 @@ namespace NetCdfLib
         public static int Nc2Cdl(string ncFilePath, string cdlFilePath)
         {
             string cdlFilePathDir = Path.GetDirectoryName(cdlFilePath);
-            if (!Directory.Exists(cdlFilePathDir))
+            if (!string.IsNullOrEmpty(cdlFilePathDir) && !Directory.Exists(cdlFilePathDir))
             {
                 Directory.CreateDirectory(cdlFilePathDir);
             }
