@@ -323,8 +323,8 @@ namespace SinsuiCore.BuisinessLogic
                     convert.RaiseProgress -= ProgressHandler;
                 }
 
-                // A separate contour converter is used. Its failure branch below reports the mesh
-                // converter's errors, not its own.
+                // A separate contour converter is used. Its failure branch below reports its own
+                // write error.
                 Contour2KML contour = new Contour2KML(CancelSource);
 
                 try
@@ -340,8 +340,8 @@ namespace SinsuiCore.BuisinessLogic
                                                 legendpath,
                                                 metaFileId) == -1)
                     {
-                        if (convert.WriteError != null)
-                            rets.Add(CreateConvertResult(convert.WriteError, FolderPath));
+                        if (contour.WriteError != null)
+                            rets.Add(CreateConvertResult(contour.WriteError, FolderPath));
                         rets.AddRange(convert.MeshReadErrors.Select(c => CreateConvertResult(c, c.ErrorFile)));
                         rets.AddRange(convert.ColorReadError.Select(c => CreateConvertResult(c, c.ErrorFile)));
                     }
