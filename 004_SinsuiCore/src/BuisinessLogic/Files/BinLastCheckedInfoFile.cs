@@ -72,7 +72,7 @@ namespace SinsuiCore.BuisinessLogic.Files
                         using (GZipStream gzs = new GZipStream(fs, CompressionMode.Decompress))
                         {
                             // バージョン
-                            gzs.Read(bytesInt, 0, bytesInt.Length);
+                            ReadFully(gzs, bytesInt);
                             // A file with any other format version is ignored as a whole, leaving
                             // CheckedInfos empty rather than misreading the old layout.
                             if (BitConverter.ToInt32(bytesInt, 0) != BinVersion)
@@ -81,52 +81,52 @@ namespace SinsuiCore.BuisinessLogic.Files
                             }
 
                             // 数
-                            gzs.Read(bytesInt, 0, bytesInt.Length);
+                            ReadFully(gzs, bytesInt);
                             int checkedInfoCount = BitConverter.ToInt32(bytesInt, 0);
 
                             for (int checkedInfoLoop = 0; checkedInfoLoop < checkedInfoCount; checkedInfoLoop++)
                             {
                                 // パス
-                                gzs.Read(bytesName, 0, bytesName.Length);
+                                ReadFully(gzs, bytesName);
                                 // Names are stored zero-padded to NameSize bytes in code page 932,
                                 // so trailing NULs are stripped after decoding.
                                 string checkedInfoName = Enc.GetString(bytesName).TrimEnd(new char[] { '\0' });
 
                                 // チェックバージョン
-                                gzs.Read(bytesInt, 0, bytesInt.Length);
+                                ReadFully(gzs, bytesInt);
                                 int checkVersion = BitConverter.ToInt32(bytesInt, 0);
 
                                 // チェックファイルサイズ
-                                gzs.Read(bytesLong, 0, bytesLong.Length);
+                                ReadFully(gzs, bytesLong);
                                 long checkLength = BitConverter.ToInt64(bytesLong, 0);
 
                                 // チェックファイルラストライト
-                                gzs.Read(bytesLong, 0, bytesLong.Length);
+                                ReadFully(gzs, bytesLong);
                                 long checkLastWrite = BitConverter.ToInt64(bytesLong, 0);
 
                                 // チェック情報
                                 LastCheckedInfoEntity checkedInfo = new LastCheckedInfoEntity(checkedInfoName, checkVersion, checkLength, checkLastWrite);
 
                                 // 変換数
-                                gzs.Read(bytesInt, 0, bytesInt.Length);
+                                ReadFully(gzs, bytesInt);
                                 int convertedInfoCount = BitConverter.ToInt32(bytesInt, 0);
 
                                 // 変換情報
                                 for (int convertedInfoLoop = 0; convertedInfoLoop < convertedInfoCount; convertedInfoLoop++)
                                 {
                                     // 変換タイプ
-                                    gzs.Read(bytesInt, 0, bytesInt.Length);
+                                    ReadFully(gzs, bytesInt);
                                     // Enum.ToObject does not reject values outside
                                     // LastConvertedType, so an unknown stored type is carried as a
                                     // bare number.
                                     LastConvertedType convertedType = (LastConvertedType)Enum.ToObject(typeof(LastConvertedType), BitConverter.ToInt32(bytesInt, 0));
 
                                     // 変換バージョン
-                                    gzs.Read(bytesInt, 0, bytesInt.Length);
+                                    ReadFully(gzs, bytesInt);
                                     int convertedVersion = BitConverter.ToInt32(bytesInt, 0);
 
                                     // 凡例ファイル数
-                                    gzs.Read(bytesInt, 0, bytesInt.Length);
+                                    ReadFully(gzs, bytesInt);
                                     int legendCount = BitConverter.ToInt32(bytesInt, 0);
 
                                     // 変換凡例ファイル情報
@@ -134,15 +134,15 @@ namespace SinsuiCore.BuisinessLogic.Files
                                     for (int legendLoop = 0; legendLoop < legendCount; legendLoop++)
                                     {
                                         // 変換凡例ファイル名
-                                        gzs.Read(bytesName, 0, bytesName.Length);
+                                        ReadFully(gzs, bytesName);
                                         string convertedLegendName = Enc.GetString(bytesName).TrimEnd(new char[] { '\0' });
 
                                         // 変換凡例ファイルサイズ
-                                        gzs.Read(bytesLong, 0, bytesLong.Length);
+                                        ReadFully(gzs, bytesLong);
                                         long convertedLegendLength = BitConverter.ToInt64(bytesLong, 0);
 
                                         // 変換凡例ファイルラストライト
-                                        gzs.Read(bytesLong, 0, bytesLong.Length);
+                                        ReadFully(gzs, bytesLong);
                                         long convertedLegendLastWrite = BitConverter.ToInt64(bytesLong, 0);
 
                                         // Legend slots whose name decodes to empty are dropped,
@@ -156,27 +156,27 @@ namespace SinsuiCore.BuisinessLogic.Files
                                     }
 
                                     // 変換サブフォルダ
-                                    gzs.Read(bytesName, 0, bytesName.Length);
+                                    ReadFully(gzs, bytesName);
                                     string convertedSubFolder = Enc.GetString(bytesName).TrimEnd(new char[] { '\0' });
 
                                     // 変換情報
                                     LastConvertedInfoEntity converted = new LastConvertedInfoEntity(convertedType, convertedVersion, convertedSubFolder, legendFiles);
 
                                     // ファイル情報
-                                    gzs.Read(bytesInt, 0, bytesInt.Length);
+                                    ReadFully(gzs, bytesInt);
                                     int convertedFileCount = BitConverter.ToInt32(bytesInt, 0);
                                     for (int convertedFileLoop = 0; convertedFileLoop < convertedFileCount; convertedFileLoop++)
                                     {
                                         // 変換ファイル名
-                                        gzs.Read(bytesName, 0, bytesName.Length);
+                                        ReadFully(gzs, bytesName);
                                         string convertedFileName = Enc.GetString(bytesName).TrimEnd(new char[] { '\0' });
 
                                         // 変換ファイルサイズ
-                                        gzs.Read(bytesLong, 0, bytesLong.Length);
+                                        ReadFully(gzs, bytesLong);
                                         long convertedFileLength = BitConverter.ToInt64(bytesLong, 0);
 
                                         // 変換ファイルラストライト
-                                        gzs.Read(bytesLong, 0, bytesLong.Length);
+                                        ReadFully(gzs, bytesLong);
                                         long convertedFileLastWrite = BitConverter.ToInt64(bytesLong, 0);
 
                                         // 変換対応ファイル情報
@@ -198,6 +198,20 @@ namespace SinsuiCore.BuisinessLogic.Files
                     // everything read so far, so a partial record is never trusted.
                     CheckedInfos.Clear();
                 }
+            }
+        }
+
+        private static void ReadFully(Stream stream, byte[] buffer)
+        {
+            int offset = 0;
+            while (offset < buffer.Length)
+            {
+                int read = stream.Read(buffer, offset, buffer.Length - offset);
+                if (read <= 0)
+                {
+                    throw new EndOfStreamException();
+                }
+                offset += read;
             }
         }
 
