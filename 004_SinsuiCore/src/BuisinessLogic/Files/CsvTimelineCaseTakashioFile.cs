@@ -44,7 +44,7 @@ namespace SinsuiCore.BuisinessLogic.Files
                 // The count is parsed only when the line passed its format check, so int.Parse
                 // never sees text that failed validation. On failure dataCount keeps its earlier
                 // value.
-                var results = CheckFormatLine(cols, LineDataCount.LineInfo.ColCount);
+                var results = CheckFormatLine(cols, LineDataCount.LineInfo.ColCount, LineDataCount.LineInfo.ColInfos);
                 if (IsOk(results)) {
                     dataCount = int.Parse(cols[LineDataCount.Col.DataCount.ColumnNo]);
                 }
@@ -76,7 +76,7 @@ namespace SinsuiCore.BuisinessLogic.Files
         {
             public LinePointTakashioDefine()
             {
-                this.Col = new ColDefine();
+                this.Col = new ColTakashioDefine();
                 this.LineInfo = new CsvLine(1, Col);
             }
 
