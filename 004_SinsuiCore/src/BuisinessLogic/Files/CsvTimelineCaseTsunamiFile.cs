@@ -183,9 +183,8 @@ namespace SinsuiCore.BuisinessLogic.Files
             }
             else if (currentLineNo == LineDataCount.LineInfo.LineNo)
             {
-                // Only the column count is checked here, not the column types, unlike the base
-                // class, so int.Parse can throw on a bad value.
-                var ret = CheckFormatLine(cols, LineDataCount.LineInfo.ColCount);
+                // The column count and column types are checked here, as in the base class.
+                var ret = CheckFormatLine(cols, LineDataCount.LineInfo.ColCount, LineDataCount.LineInfo.ColInfos);
                 if (IsOk(ret))
                 {
                     dataCount = Int32.Parse(cols[LineDataCount.Col.DataCount.ColumnNo]);
