@@ -100,7 +100,7 @@ namespace SinsuiCore.BuisinessLogic {
     public override string ValidateParentFolderStructure() {
       // Returns empty for a valid layout, null when the parent is recognized but this scale name
       // is not allowed under it, and a message when the parent is unrecognized; callers treat any
-      // non-null value as a stop.
+      // value other than empty as a stop.
       string parentFolderName = Path.GetFileName(Path.GetFullPath(Path.Combine(this.FolderPath, "..")));
       if ( Constant.ShinsuiCodeFolder.IsMatch(parentFolderName) ) {
         if ( Constant.WScaleAnyFolder.IsMatch(this.FolderName) || Constant.WScaleFreeFolder.IsMatch(this.FolderName) ) {
@@ -135,9 +135,9 @@ namespace SinsuiCore.BuisinessLogic {
           // The parent check runs only for the folder the user picked; nested calls pass false
           // because the parent has already been validated.
           string errorMessage = this.ValidateParentFolderStructure();
-          // An empty string counts as a stop here too, giving a result with an empty message and
-          // no OK code.
-          if ( errorMessage != null ) {
+          // Only an empty string lets validation continue; null or a message stops it with no OK
+          // code.
+          if ( errorMessage != string.Empty ) {
             return new FolderStructureResult {
               ErrorMessage = errorMessage,
             };
