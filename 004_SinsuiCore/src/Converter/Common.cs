@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Text.RegularExpressions;
 namespace SinsuiCore.Converter
 {
     public class Common
@@ -15,6 +16,8 @@ namespace SinsuiCore.Converter
             // %を事前に退避
             s = s.Replace("%", "{%pa}");
             // 2連続のダブルクォーテーションは事前に退避
+            // An empty quoted field becomes an empty field
+            s = Regex.Replace(s, "(?<=^|,)\\s*\"\"\\s*(?=,|$)", "");
             s = s.Replace("\"\"", "{%dq}");
             // ダブルクォーテーションで囲まれた場合はカンマを文字扱いとする･･･（４）
             // ダブルクォーテーションで区切る
