@@ -43,10 +43,10 @@ namespace SinsuiCore.Converter.Contour
                 ConfirmCancel();
 
                 NotifyProgress(polyPath, 40);
-                // An empty contour file returns 0 at once, so any later contour files are skipped
-                // and the 100% progress report is never sent.
+                // An empty contour file is skipped without output, and the remaining contour files
+                // are still converted.
                 if (plList.Any() != true)
-                    return 0; //データがない場合は変換を抜ける
+                    continue; //データがない場合は変換を抜ける
 
                 var directory = Path.GetDirectoryName(dxfFile);
                 var fileName = Path.GetFileNameWithoutExtension(polyPath);
