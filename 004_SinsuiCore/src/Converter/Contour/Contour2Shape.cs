@@ -51,9 +51,9 @@ namespace SinsuiCore.Converter.Contour {
                 // if earlier split files were already written.
                 if (lines == null) return -1;
                 ConfirmCancel();
-                // An empty contour file ends the whole conversion with success, so any split files
-                // after it are not converted.
-                if (!lines.Any()) return 0;
+                // An empty contour file is skipped, and the remaining split files are still
+                // converted.
+                if (!lines.Any()) continue;
                 string folder = Path.GetDirectoryName(shapefilename);
                 string name = Path.GetFileNameWithoutExtension(contfile);
                 string path = Path.Combine(folder, name);
@@ -180,9 +180,11 @@ namespace SinsuiCore.Converter.Contour {
                                 Error.Add(CreateError(contorefilename, lineCnt, 2, "実数[999.99999999]形式で入力してください。"));
                             } else if (!double.TryParse(st[2], out tmp)) {
                                 Error.Add(CreateError(contorefilename, lineCnt, 3, "実数[999.99999999]形式で入力してください。"));
+                            } else if (!polygons.Any()) {
+                                Error.Add(CreateError(contorefilename, lineCnt, 0, "等高線値の行がありません。"));
                             } else {
-                                // A point row is expected only after a header row; polygons.Last()
-                                // throws if no line has been started yet. The first field is
+                                // A point row is expected only after a header row; a point row
+                                // before any line is recorded as an error. The first field is
                                 // validated but never stored, and only X and Y are kept.
                                 polygons.Last().Points.Add(new dPoint() {
                                     X = double.Parse(st[1]),
