@@ -270,9 +270,9 @@ namespace SinsuiCore.Converter
                     if (outputMode != FileSplit.Whole)
                     {
                         // Split files carry an underscore and a 6 to 8 digit mesh code. The
-                        // pattern is unanchored and the name and extension are not escaped, so
-                        // dots match any character.
-                        if (Regex.IsMatch(Path.GetFileName(file), nameWithoutExtension + @"_[0-9]{6,8}" + extension))
+                        // pattern is unanchored; the name and extension are escaped so they
+                        // match literally.
+                        if (Regex.IsMatch(Path.GetFileName(file), Regex.Escape(nameWithoutExtension) + @"_[0-9]{6,8}" + Regex.Escape(extension)))
                         {
                             contourFiles.Add(file);
                         }
