@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 
 namespace SinsuiCore.Converter
 {
@@ -309,14 +310,14 @@ namespace SinsuiCore.Converter
             //色
             sw.WriteLine("62"); sw.WriteLine(getDXFColor(color));
             //始点
-            sw.WriteLine("10"); sw.WriteLine(long1);
+            sw.WriteLine("10"); sw.WriteLine(long1.ToString(CultureInfo.InvariantCulture));
             // No Z values (30, 31) are written for LINE, so readers take the default elevation.
-            sw.WriteLine("20"); sw.WriteLine(lat1);
+            sw.WriteLine("20"); sw.WriteLine(lat1.ToString(CultureInfo.InvariantCulture));
             //終点
-            sw.WriteLine("11"); sw.WriteLine(long2);
-            // Double values are written with the current culture's formatting, so a culture that
-            // uses a comma decimal separator would yield numbers a DXF reader cannot parse.
-            sw.WriteLine("21"); sw.WriteLine(lat2);
+            sw.WriteLine("11"); sw.WriteLine(long2.ToString(CultureInfo.InvariantCulture));
+            // Double values are written with invariant culture formatting, so the decimal
+            // separator is always a period whatever the current culture is.
+            sw.WriteLine("21"); sw.WriteLine(lat2.ToString(CultureInfo.InvariantCulture));
 
             return 0;
         }
@@ -333,12 +334,12 @@ namespace SinsuiCore.Converter
             //色
             sw.WriteLine("62"); sw.WriteLine(getDXFColor(color));
             //始点
-            sw.WriteLine("10"); sw.WriteLine(long1);
+            sw.WriteLine("10"); sw.WriteLine(long1.ToString(CultureInfo.InvariantCulture));
             // The anchor follows the same axis swap as lineWrite: X is longitude and Y is
             // latitude.
-            sw.WriteLine("20"); sw.WriteLine(lat1);
+            sw.WriteLine("20"); sw.WriteLine(lat1.ToString(CultureInfo.InvariantCulture));
             //文字サイズ
-            sw.WriteLine("40"); sw.WriteLine(textsize);
+            sw.WriteLine("40"); sw.WriteLine(textsize.ToString(CultureInfo.InvariantCulture));
             //テキスト横倍率
             sw.WriteLine("41"); sw.WriteLine(1);
             //回転角度
@@ -375,27 +376,27 @@ namespace SinsuiCore.Converter
             sw.WriteLine("62");
             sw.WriteLine(getDXFColor(color));
             sw.WriteLine("10");
-            sw.WriteLine(long1);
+            sw.WriteLine(long1.ToString(CultureInfo.InvariantCulture));
             sw.WriteLine("20");
-            sw.WriteLine(lat1);
+            sw.WriteLine(lat1.ToString(CultureInfo.InvariantCulture));
             sw.WriteLine("30");
             sw.WriteLine("0.0");
             sw.WriteLine("11");
-            sw.WriteLine(long1);
+            sw.WriteLine(long1.ToString(CultureInfo.InvariantCulture));
             sw.WriteLine("21");
-            sw.WriteLine(lat2);
+            sw.WriteLine(lat2.ToString(CultureInfo.InvariantCulture));
             sw.WriteLine("31");
             sw.WriteLine("0.0");
             sw.WriteLine("12");
-            sw.WriteLine(long2);
+            sw.WriteLine(long2.ToString(CultureInfo.InvariantCulture));
             sw.WriteLine("22");
-            sw.WriteLine(lat1);
+            sw.WriteLine(lat1.ToString(CultureInfo.InvariantCulture));
             sw.WriteLine("32");
             sw.WriteLine("0.0");
             sw.WriteLine("13");
-            sw.WriteLine(long2);
+            sw.WriteLine(long2.ToString(CultureInfo.InvariantCulture));
             sw.WriteLine("23");
-            sw.WriteLine(lat2);
+            sw.WriteLine(lat2.ToString(CultureInfo.InvariantCulture));
             sw.WriteLine("33");
             sw.WriteLine("0.0");
             return 0;
