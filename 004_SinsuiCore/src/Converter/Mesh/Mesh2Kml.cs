@@ -409,7 +409,7 @@ namespace SinsuiCore.Converter.Mesh
         public int ConvertKmlHighestwl(string rootFolder, string colorFile, string fileIdentifier, FileSplitInfo.FileSplit outputMode)
         {
             // The unit is not copied onto the reader here as in the other modes. A null reader is
-            // not rejected before use.
+            // rejected before use.
             DataProperty prop = new DataProperty
             {
                 Attr = GetAttr(ConvertMode.Highestwl),
@@ -417,6 +417,7 @@ namespace SinsuiCore.Converter.Mesh
                 DataName = GetDataName(ConvertMode.Highestwl),
                 ColReader = ReadColor(colorFile)
             };
+            if (prop.ColReader == null) return -1;
 
             // Path.Combine with an absolute second part ignores the first, so the root given twice
             // still yields rootFolder\HIGHESTWL_CSV\HIGHESTWL.CSV.
