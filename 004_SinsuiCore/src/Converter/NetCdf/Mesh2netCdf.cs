@@ -200,6 +200,8 @@ namespace SinsuiCore.Converter.NetCdf
                 // time file must lie inside it, and IsOutofRange enforces this.
                 GetMinMaxCoordinate(maxcaseFile, nc);
                 var depth = maxcaseFile.ReadFirstLine<DepthMeshEntity>(); // メッシュコード取得
+                // 最大ケースが0byteだとnetcdfを作らない
+                if (depth == null) { prog += cnt; continue; }
                 SetMeshInfo(depth.MeshCode, nc);
 
                 NotifyProgress(maxCase.FileName, (int)prog);
