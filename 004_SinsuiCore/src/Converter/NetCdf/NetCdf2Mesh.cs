@@ -66,7 +66,7 @@ namespace SinsuiCore.Converter.NetCdf
                 NotifyProgress(codeFolderPath, 0);
                 // Case folders are converted before the maximum envelope, so progress runs from 0
                 // to 70 here and continues from 70 to 90 in ConvertMaxAll.
-                ConvertCase(codeFolderPath, meta);
+                if (ConvertCase(codeFolderPath, meta) != 0) return -1;
                 //// 最大包絡線に処理する
                 ConfirmCancel();
                 ConvertMaxAll(codeFolderPath, meta);
@@ -76,8 +76,8 @@ namespace SinsuiCore.Converter.NetCdf
                 // キャンセルされた場合は、処理を終了する
             }
             // Cancellation is caught above and still falls through to this return, so a cancelled
-            // run reports 0 just like a run that finished; only a missing metadata entity yields
-            // -1.
+            // run reports 0 just like a run that finished; only a missing metadata entity or case
+            // definition yields -1.
             return 0;
         }
 
