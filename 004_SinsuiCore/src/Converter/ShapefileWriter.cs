@@ -202,12 +202,12 @@ namespace SinsuiCore.Converter
             // ContentsLength is 10 words. The record header adds 8 more bytes, for 28 in all.
             pt.ContentsLength = getdatasize(pt) / 2;
 
-            // With points, the header bounding box is set to the latest point, not widened, so
-            // after several points it covers only the last one.
-            shphed.Xmin= sp.Point.X;
-            shphed.Xmax = sp.Point.X;
-            shphed.Ymin = sp.Point.Y;
-            shphed.Ymax = sp.Point.Y;
+            // With points, the header bounding box is widened to take in each point, in the same
+            // way as for lines and polygons.
+            if (sp.Point.X < shphed.Xmin || 0 == shphed.Xmin) { shphed.Xmin = sp.Point.X; }
+            if (shphed.Xmax < sp.Point.X || 0 == shphed.Xmax) { shphed.Xmax = sp.Point.X; }
+            if (sp.Point.Y < shphed.Ymin || 0 == shphed.Ymin) { shphed.Ymin = sp.Point.Y; }
+            if (shphed.Ymax < sp.Point.Y || 0 == shphed.Ymax) { shphed.Ymax = sp.Point.Y; }
 
             byte[] bytes = shp2bytes(pt);
 
@@ -646,9 +646,10 @@ namespace SinsuiCore.Converter
                     {
                         recordlen = dbfhed.FieldHed[i].FieldLength;
                     }
-                    // The value is right-aligned inside its field, with the padding spaces on the
-                    // left; "42" in a width-5 field becomes "   42".
-                    Buffer.BlockCopy(EndianConverter.Convert(RecordValue, EndianConverter.Endian.Little), 0, bytes, pos + dbfhed.FieldHed[i].FieldLength - recordlen, recordlen); ; pos += dbfhed.FieldHed[i].FieldLength;
+                    // Character values are left-aligned; other values are right-aligned inside
+                    // their field, with the padding spaces on the left; "42" in a width-5 numeric
+                    // field becomes "   42".
+                    Buffer.BlockCopy(EndianConverter.Convert(RecordValue, EndianConverter.Endian.Little), 0, bytes, pos + ((char)dbfhed.FieldHed[i].FieldType == 'C' ? 0 : dbfhed.FieldHed[i].FieldLength - recordlen), recordlen); ; pos += dbfhed.FieldHed[i].FieldLength;
                 }
                 fsdbf.Write(bytes, 0, bytes.Length);
             }
@@ -864,7 +865,7 @@ namespace SinsuiCore.Converter
                 {
                     recordlen = dbfhed.FieldHed[i].FieldLength;
                 }
-                Buffer.BlockCopy(EndianConverter.Convert(RecordValue, EndianConverter.Endian.Little), 0, bytes, pos + dbfhed.FieldHed[i].FieldLength - recordlen, recordlen); ; pos += dbfhed.FieldHed[i].FieldLength;
+                Buffer.BlockCopy(EndianConverter.Convert(RecordValue, EndianConverter.Endian.Little), 0, bytes, pos + ((char)dbfhed.FieldHed[i].FieldType == 'C' ? 0 : dbfhed.FieldHed[i].FieldLength - recordlen), recordlen); ; pos += dbfhed.FieldHed[i].FieldLength;
             }
             fsdbf.Write(bytes, 0, bytes.Length);
             // Returns the bytes filled from the row start, which is the row size.
