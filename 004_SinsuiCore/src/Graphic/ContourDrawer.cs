@@ -32,6 +32,7 @@ namespace SinsuiCore.Graphic
 					// sorted by ascending Value; a value below the first threshold gives null.
 					double value = (double)d.GroupValue;
 					var target = this.legends.LastOrDefault(p => value >= p.Value);
+					if(target == null) continue;
 
 					using(var pen = new System.Drawing.Pen(target.LegendColor))
 					{
