@@ -65,6 +65,10 @@ namespace SinsuiCore.Graphic
 					// Same ascending-threshold lookup as the contours; a value below every
 					// threshold gives null here.
 					var target = this.legends.LastOrDefault(p => value >= p.Value);
+					if(target == null)
+					{
+						continue;
+					}
 
 					using(var brush = new SolidBrush(target.LegendColor))
 					{
