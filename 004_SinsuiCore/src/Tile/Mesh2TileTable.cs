@@ -144,9 +144,9 @@ namespace SinsuiCore.Tile
                 }
                 else
                 {
-                    // Inner tile ends stop at 255 rather than 256 when the span continues into the
+                    // Inner tile ends run to the tile edge at 256 when the span continues into the
                     // next tile.
-                    end = 255.0f;
+                    end = 256.0f;
                 }
                 result.Add(new Mesh2TilePosition()
                 {

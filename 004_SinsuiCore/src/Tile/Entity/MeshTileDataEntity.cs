@@ -36,12 +36,14 @@ namespace SinsuiCore.Tile.Entity
                 // pixel, not zero.
                 if (vxMax == 0.0f)
                 {
+                    xMax--;
                     vxMax = 1.0f;
                 }
                 float vyMin = item.Bounds.Y % 1.0f;
                 float vyMax = (item.Bounds.Y + item.Bounds.Height) % 1.0f;
                 if (vyMax == 0.0f)
                 {
+                    yMax--;
                     vyMax = 1.0f;
                 }
                 for (int x = xMin; x <= xMax; x++)
