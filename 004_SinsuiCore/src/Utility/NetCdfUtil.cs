@@ -409,15 +409,14 @@ namespace SinsuiCore.Utility
         /// <returns></returns>
         protected static NetCdfLib.Entity.VariableType ToVariableType(int type)
         {
-            // Maps the integer type codes returned by the file library to VariableType; codes 2
-            // and 7 both map to TypeChar.
+            // Maps the integer type codes returned by the file library to VariableType.
             NetCdfLib.Entity.VariableType nctype;
 
             switch (type)
             {
                 case 1: nctype = NetCdfLib.Entity.VariableType.TypeByte; break;
-                case 2:
-                case 7: nctype = NetCdfLib.Entity.VariableType.TypeChar; break;
+                case 2: nctype = NetCdfLib.Entity.VariableType.TypeChar; break;
+                case 7: nctype = NetCdfLib.Entity.VariableType.TypeUByte; break;
                 case 3: nctype = NetCdfLib.Entity.VariableType.TypeShort; break;
                 case 4: nctype = NetCdfLib.Entity.VariableType.TypeInt; break;
                 case 5: nctype = NetCdfLib.Entity.VariableType.TypeFloat; break;
