@@ -27,6 +27,11 @@ namespace SinsuiCore.Utility
         private static readonly Encoding WideNarrowEnc = Encoding.GetEncoding(932);
 
         /// <summary>
+        /// 多重起動判定に使用するmutex
+        /// </summary>
+        private static Mutex HeldMutex;
+
+        /// <summary>
         /// シンスイEXコアと同じ名前のmutexが存在する場合、
         /// 起動中であると判断させる場合は
         /// <c>true</c> 重複して起動している
@@ -57,6 +62,8 @@ namespace SinsuiCore.Utility
             // The mutex is created without initial ownership; ownership is then requested with a
             // zero timeout, so the check never blocks.
             Mutex mtx = new Mutex(false, name);
+            // 参照を保持し、プロセス終了までハンドルを開いたままにする
+            HeldMutex = mtx;
 
             //すでに起動しているか、ミューテックスの所有権を要求
             if (!mtx.WaitOne(0, false))
