@@ -308,7 +308,7 @@ namespace SinsuiCore.View.Control
 		{
 			var nowLineNo = 0;
 
-			var firstIndex = -1;
+			var firstIndex = 0;
 			var selectLen = 0;
 
 			var chars = this.txtEditor.Text.ToCharArray();
@@ -325,7 +325,7 @@ namespace SinsuiCore.View.Control
 				{
 					selectLen++;
 				}
-				else
+				else if (nowLineNo < lineNo)
 				{
 					firstIndex++;
 				}
