@@ -61,13 +61,18 @@ namespace SinsuiCore.View
             Results.Clear();
             // The added 1 skips the separator after the selected path, so for "C:\data\A" and
             // "C:\data\A\B\C" the substring gives "B\C" and the row shows "A\B\C".
-            int selectFolderPathLength = selectFolderPath.Length + 1;
-            string selectFolderName = Path.GetFileName(selectFolderPath);
+            string trimmedFolderPath = selectFolderPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            int selectFolderPathLength = trimmedFolderPath.Length + 1;
+            string selectFolderName = Path.GetFileName(trimmedFolderPath);
+            if (string.IsNullOrEmpty(selectFolderName))
+            {
+                selectFolderName = selectFolderPath;
+            }
             foreach (FolderResultInfo result in results)
             {
                 // The selected folder itself has no relative part, so it is shown by its own name
                 // only.
-                if (result.FolderPath.Equals(selectFolderPath))
+                if (result.FolderPath.Equals(selectFolderPath) || result.FolderPath.Equals(trimmedFolderPath))
                 {
                     Results.Add(new FolderResultInfo(selectFolderName, result.Result, result.HasNG, result.HasInfo));
                 }
