@@ -32,6 +32,8 @@ namespace SinsuiCore.View
         private ucMakeContour ucMakeContour1;
         private ucConvertData ucConvertData1;
 
+        private readonly SemaphoreSlim validateLock = new SemaphoreSlim(1, 1);
+
         private const bool On = true;
         private const bool No = false;
         /// <summary>
@@ -354,11 +356,13 @@ namespace SinsuiCore.View
         /// </summary>
         private async void TxtSelectedFolder_TextChanged(object sender, EventArgs e)
         {
+            // The check moves the focus to the folder panel, so a box being typed in gets it back.
+            bool typing = txtSelectedFolder.Focused;
             try
             {
-                // The box is disabled while the structure is validated, so edits cannot start
+                // Validations run one at a time, so edits cannot start
                 // overlapping validations of a different path.
-                txtSelectedFolder.Enabled = false;
+                await validateLock.WaitAsync();
                 var path = txtSelectedFolder.Text;
                 this.ucFolderSelect1.SelectPath(path);
                 await this.ucFolderSelect1.ValidateFolderStructure(txtSelectedFolder.Text);
@@ -370,7 +374,8 @@ namespace SinsuiCore.View
             }
             finally
             {
-                txtSelectedFolder.Enabled = true;
+                validateLock.Release();
+                if (typing) txtSelectedFolder.Focus();
             }
         }
 
