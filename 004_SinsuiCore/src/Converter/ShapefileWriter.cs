@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
+using System.Globalization;
 
 namespace SinsuiCore.Converter
 {
@@ -626,8 +627,8 @@ namespace SinsuiCore.Converter
                             // parse throws and stops the write.
                             if (0 < dbfhed.FieldHed[i].DecimalLength)
                             {
-                                double d = double.Parse(item.Attr[i]);
-                                recstr = d.ToString("F" + dbfhed.FieldHed[i].DecimalLength.ToString());
+                                double d = double.Parse(item.Attr[i], CultureInfo.InvariantCulture);
+                                recstr = d.ToString("F" + dbfhed.FieldHed[i].DecimalLength.ToString(), CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -847,8 +848,8 @@ namespace SinsuiCore.Converter
                     case 'N':
                         if (0 < dbfhed.FieldHed[i].DecimalLength)
                         {
-                            double d = double.Parse(so.Attr[i]);
-                            recstr = d.ToString("F" + dbfhed.FieldHed[i].DecimalLength.ToString());
+                            double d = double.Parse(so.Attr[i], CultureInfo.InvariantCulture);
+                            recstr = d.ToString("F" + dbfhed.FieldHed[i].DecimalLength.ToString(), CultureInfo.InvariantCulture);
                         }
                         else
                         {
