@@ -253,10 +253,9 @@ namespace SinsuiCore.BuisinessLogic
                 {
                     string parentValidateMessage = this.ValidateParentFolderStructure();
 
-                    // ReferenceEquals tells null apart from string.Empty: an empty message still
-                    // stops validation, returning a result with an empty error and no OK code,
-                    // while null lets it continue.
-                    if (!ReferenceEquals(parentValidateMessage, null))
+                    // Only an empty string lets validation continue; null or a message stops it
+                    // with no OK code.
+                    if (parentValidateMessage != string.Empty)
                     {
                         return new FolderStructureResult
                         {
