@@ -229,7 +229,9 @@ namespace SinsuiTests
                 var pos = headerLength + index * rowLength + 1;
                 for (var field = 32; dbf[field] != 0x0d; field += 32)
                 {
-                    values.Add(ConvertTree.Sjis.GetString(dbf, pos, dbf[field + 16]).Trim());
+                    // 文字型（C）は左詰め、数値型は右詰め
+                    var value = ConvertTree.Sjis.GetString(dbf, pos, dbf[field + 16]);
+                    values.Add(dbf[field + 11] == 'C' ? value.TrimEnd() : value.Trim());
                     pos += dbf[field + 16];
                 }
                 return values.ToArray();

@@ -99,12 +99,12 @@ namespace SinsuiTests
                 .Select(f => Path.GetFileName(Path.GetDirectoryName(f))).OrderBy(n => n).ToArray();
         }
 
-        private static void ReplaceLine(string file, int lineNo, string text)
+        private static void ReplaceLine(string file, int lineNo, string text, string end = "\r\n")
         {
             var lines = File.ReadAllLines(file, Sjis);
             lines[lineNo] = text;
             // ツールの CSV と同じく CRLF で書く（Mono の WriteAllLines は LF になる）
-            File.WriteAllText(file, string.Join("\r\n", lines) + "\r\n", Sjis);
+            File.WriteAllText(file, string.Join("\r\n", lines) + end, Sjis);
         }
 
         [Fact]
@@ -217,14 +217,17 @@ namespace SinsuiTests
             Assert.Empty(CheckOkFolders(kouzui));
         }
 
-        [Fact]
-        public void SavingTheEditedLineMakesTheSecondCheckPass()
+        /// <summary>end が空のときは最終行を改行なしで終える</summary>
+        [Theory]
+        [InlineData(3, "\r\n")]
+        [InlineData(5, "")]
+        public void SavingTheEditedLineMakesTheSecondCheckPass(int lineNo, string end)
         {
             var maxall = Path.Combine(kasen, "MAXALL");
             var csv = Path.Combine(maxall, "MAXALL_CSV", "MAXALL.CSV");
-            var good = File.ReadAllLines(csv, Sjis)[3];
-            var bad = good.Replace(",0.8,", ",abc,");
-            ReplaceLine(csv, 3, bad);
+            var good = File.ReadAllLines(csv, Sjis)[lineNo];
+            var bad = string.Join(",", good.Split(',').Select((c, i) => i == 2 ? "abc" : c));
+            ReplaceLine(csv, lineNo, bad, end);
             var manager = DataManagerFactory.Factory(maxall, SinsuiMode.Kozui);
 
             using (var form = new Form())
@@ -236,7 +239,7 @@ namespace SinsuiTests
 
                 // 行のある NG 行をダブルクリックするとエディタでその行が選ばれる
                 var lst = (ListView)panel.Controls.Find("lstReport", true).Single();
-                lst.Items.Cast<ListViewItem>().First(i => i.SubItems[3].Text == "4").Selected = true;
+                lst.Items.Cast<ListViewItem>().First(i => i.SubItems[3].Text == (lineNo + 1).ToString()).Selected = true;
                 typeof(System.Windows.Forms.Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lst, new object[] { EventArgs.Empty });
                 var editor = (RichTextBox)panel.Controls.Find("txtEditor", true).Single();
                 Assert.Equal(csv, panel.Controls.Find("txtEditorPath", true).Single().Text);

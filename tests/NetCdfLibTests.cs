@@ -53,6 +53,24 @@ namespace SinsuiTests
         }
 
         [Fact]
+        public void GetNetCdfHeader_KeepsScalarVariablesAndTakesARelativePath()
+        {
+            NetCdfUtility.Cdl2Nc(nc, WriteCdl("s.cdl", "netcdf s {\nvariables:\n  int count ;\ndata:\n  count = 3 ;\n}\n"));
+            var cwd = Directory.GetCurrentDirectory();
+            try
+            {
+                Directory.SetCurrentDirectory(Path.GetDirectoryName(dir));
+                var v = Assert.Single(NetCdfUtility.GetNetCdfHeader(Path.Combine(Path.GetFileName(dir), "t.nc")).Variables);
+                Assert.Equal(("count", VariableType.TInt), (v.Name, v.Type));
+                Assert.Empty(v.Dimensions);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
+        }
+
+        [Fact]
         public void BadCdlOrMissingFile_ReportsFailure()
         {
             Assert.NotEqual(0, NetCdfUtility.Cdl2Nc(nc, WriteCdl("bad.cdl", "netcdf t { bad")));
