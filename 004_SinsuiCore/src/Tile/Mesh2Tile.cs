@@ -163,7 +163,7 @@ namespace SinsuiCore.Tile
                         // 画素書き込み用にロック
                         var lock_data = bmp.LockBits(new Rectangle(0, 0, TileConstant.TileSize, TileConstant.TileSize), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
                         // 256 * 256 バイトを確保、1画素1バイトのパレットインデックス画像を作る
-                        byte[] buffer = new byte[256 * 256];
+                        byte[] buffer = new byte[TileConstant.TileSize * TileConstant.TileSize];
                         // 1画素ずつパレットインデックスを決定する
                         for (int indexpx = 0; indexpx < TileConstant.TileSize; indexpx++)
                         {

@@ -120,12 +120,12 @@ namespace SinsuiCore.Tile
         private List<Mesh2TilePosition> GetPositions(double minTile, double maxTile)
         {
             List<Mesh2TilePosition> result = new List<Mesh2TilePosition>();
-            int minTileNo = (int)Math.Floor(minTile / 256.0d);
-            int maxTileNo = (int)Math.Floor(maxTile / 256.0d);
+            int minTileNo = (int)Math.Floor(minTile / TileConstant.TileSize);
+            int maxTileNo = (int)Math.Floor(maxTile / TileConstant.TileSize);
             // Inputs are non-negative for longitudes and latitudes in range, so % yields the pixel
             // offset within the tile.
-            float minTilePixel = (float)(minTile % 256.0d);
-            float maxTilePixel = (float)(maxTile % 256.0d);
+            float minTilePixel = (float)(minTile % TileConstant.TileSize);
+            float maxTilePixel = (float)(maxTile % TileConstant.TileSize);
             for (int tileno = minTileNo; tileno <= maxTileNo; tileno++)
             {
                 float start;
@@ -146,7 +146,7 @@ namespace SinsuiCore.Tile
                 {
                     // Inner tile ends run to the tile edge at 256 when the span continues into the
                     // next tile.
-                    end = 256.0f;
+                    end = TileConstant.TileSize;
                 }
                 result.Add(new Mesh2TilePosition()
                 {

@@ -20,7 +20,7 @@ namespace SinsuiCore.Tile.Entity
         /// </summary>
         public MeshTilePixelEntity[,] GetPixel()
         {
-            MeshTilePixelEntity[,] result = new MeshTilePixelEntity[256, 256];
+            MeshTilePixelEntity[,] result = new MeshTilePixelEntity[TileConstant.TileSize, TileConstant.TileSize];
             foreach (var item in this.Rects)
             {
                 // x座標計算
