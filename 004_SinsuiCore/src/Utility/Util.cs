@@ -58,7 +58,6 @@ namespace SinsuiCore.Utility
         /// <returns><c>true</c> 重複して起動している</returns>
         public static bool IsDuplicate(string name)
         {
-            string mutexName = string.Format("{0}_{1}", name, "Mutex");
             // The mutex is created without initial ownership; ownership is then requested with a
             // zero timeout, so the check never blocks.
             Mutex mtx = new Mutex(false, name);
