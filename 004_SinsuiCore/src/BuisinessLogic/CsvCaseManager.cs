@@ -21,7 +21,7 @@ namespace SinsuiCore.BuisinessLogic
     /// <summary>
     /// ケースフォルダ管理クラス
     /// </summary>
-    class CsvCaseManager : CsvDataManager
+    public class CsvCaseManager : CsvDataManager
     {
         /// <summary>
         /// Every subclass reports CsvBreakPoint unless it overrides this property.

@@ -41,12 +41,12 @@ namespace SinsuiCore.BuisinessLogic
         }
 
         /// <summary>
-        /// CSVケース定義ファイルパスを取得する。
+        /// CSVケース定義ファイル名を取得する。
         /// </summary>
         /// <returns></returns>
-        protected override string GetCaseDefineCsvFilePath()
+        protected override string GetDefFileName()
         {
-            return Path.Combine(FolderPath, "AREA.CSV");
+            return "AREA.CSV";
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace SinsuiCore.BuisinessLogic
         /// </summary>
         /// <param name="filePath"></param>
         /// <returns></returns>
-        protected override CsvCaseDefineFile CreateCaseDefineFileInstance(string filePath)
+        public override CsvCaseDefineFile CreateCsvCaseDefineFileInstance(string filePath)
         {
             return new CsvCaseDefineNaisuiFile(filePath);
         }

@@ -14,7 +14,7 @@ using SinsuiCore.Config;
 namespace SinsuiCore.BuisinessLogic
 {
     //検索フォルダの管理
-    class CsvKensakuManager : CsvDataManager
+    public class CsvKensakuManager : CsvDataManager
     {
         /// <summary>
         /// IsTargetFolder compares this with the upper-cased folder name, so any letter case

@@ -29,7 +29,7 @@ namespace SinsuiCore.BuisinessLogic
         /// </summary>
         /// <param name="filePath">WL STATIONファイルパス</param>
         /// <returns>[WL_STATION.CSV]用のインスタンス</returns>
-        protected override CsvWlStationFile CreateWlStationFileInstance(string filePath)
+        public override CsvWlStationFile CreateWlStationFileInstance(string filePath)
         {
             return new CsvWlStationNaisuiFile(filePath);
         }

@@ -25,7 +25,7 @@ namespace SinsuiCore.BuisinessLogic
     /// <summary>
     /// CSV最大水深フォルダ管理クラス
     /// </summary>
-    internal class CsvMaxAllManager : CsvDataManager
+    public class CsvMaxAllManager : CsvDataManager
     {
         #region クラス変数
 

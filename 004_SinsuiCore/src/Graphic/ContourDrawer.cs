@@ -22,6 +22,13 @@ namespace SinsuiCore.Graphic
 
 		public override System.Drawing.Bitmap GetImage()
 		{
+			// Bitmap cannot take a zero or negative size, so a 1 by 1 image stands in when the
+			// bounds give no area.
+			if(this.ImageSize.Width <= 0 || this.ImageSize.Height <= 0)
+			{
+				return new System.Drawing.Bitmap(1, 1);
+			}
+
 			var bmp = new Bitmap(this.ImageSize.Width, this.ImageSize.Height);
 
 			using(var gra = Graphics.FromImage(bmp))

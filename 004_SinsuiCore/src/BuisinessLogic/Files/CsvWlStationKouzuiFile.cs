@@ -116,7 +116,7 @@ namespace SinsuiCore.BuisinessLogic.Files
         /// 案件名のサンプルを返却
         /// </summary>
         /// <returns></returns>
-        protected override string GetCaseNoSample()
+        public override string GetCaseFolderSampleName()
         {
             return CaseKouzuiFolder.GetFolderNameSample();
         }

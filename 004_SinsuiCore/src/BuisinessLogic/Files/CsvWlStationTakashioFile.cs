@@ -61,7 +61,7 @@ namespace SinsuiCore.BuisinessLogic.Files
     /// Case numbers follow the storm-surge case folder naming, so the sample comes from
     /// CaseTakashioFolder.
     /// </summary>
-    protected override string GetCaseNoSample()
+    public override string GetCaseFolderSampleName()
     {
       return CaseTakashioFolder.GetFolderNameSample();
     }
